@@ -103,6 +103,7 @@ public static class Program
     {
         if (type == typeof(string)) return value;
         if (type == typeof(bool)) return value == "1" || value.ToLowerInvariant() == "true";
+        if (type.IsEnum) return Enum.Parse(type, value);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 

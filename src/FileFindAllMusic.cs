@@ -228,6 +228,7 @@ public class FileFindAllMusic : MonoBehaviour
 
         if (dir == string.Empty)
         {
+            SetStartingDirectory();
         }
 
         string datapath = Application.persistentDataPath;
