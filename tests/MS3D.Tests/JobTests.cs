@@ -188,4 +188,236 @@ public class JobTests
             Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
         }
     }
+
+    [Fact]
+    public void SelectionModeMarksRowsAndAddsOnlyTheSelectedToThePlayList()
+    {
+        using (var h = new Harness())
+        {
+            Scan(h);
+            h.Run("call MusicButtons BottomButton onButton4Click");
+            Assert.Equal("Add List", h.Text("MusicButtons/Button3/Text"));
+            Assert.Contains("ListAdd/ListAddText: Add", h.Show(h.Row("Blue")));
+            h.Run("call MusicButtons BottomButton onButton1Click");
+            Assert.Equal(4, h.Show("FileList").Split('\n').Count(l => l.EndsWith("Select: [v]")));
+            h.Run("call MusicButtons BottomButton onButton2Click");
+            Click(h, "Green");
+            Assert.Equal(new[] { h.Row("Green") + "/Select: [v]" }, h.Show("FileList").Split('\n').Where(l => l.EndsWith("[v]")).Select(l => "FileList/Content/" + l.Substring(l.IndexOf("item_"))));
+            h.Run("call MusicButtons BottomButton onButton3Click");
+            h.Step(0.2f);
+            Assert.Equal(new[] { "green" }, h.Rows("PlayList"));
+            Assert.Equal(new[] { h.Path_("Music/Jazz/green.wav"), "1000" }, h.ReadList("MS3D_BasicPlayList.PLT").Skip(2));
+            Assert.Equal("Search Music", h.Text("MusicButtons/Button3/Text"));
+
+            h.Run("call MusicButtons BottomButton onButton4Click");
+            h.Run("call MusicButtons BottomButton onButton4Click");
+            Assert.Equal("List", h.Text("MusicButtons/Button4/Text"));
+            h.Run("call FileFind FileFindAllMusic AlbumsMusicFileButton");
+            h.Run("call MusicButtons BottomButton onButton4Click");
+            Assert.Equal("There is no music files.", h.Text("NoMusicMessage/Text"));
+            Assert.True(h.Scene.Find("NoMusicMessage").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheSubMenuAddsATrackToThePlayListAndTakesItOut()
+    {
+        using (var h = new Harness())
+        {
+            Scan(h);
+            Click(h, "Red");
+            Assert.Equal("≫", h.Text("SubMenu/Control/PivotPlayList/PlayList/Mark"));
+            h.Run("call SubMenu bl_SubMenu on_button_playlist");
+            Assert.Equal(new[] { "red" }, h.Rows("PlayList"));
+            Click(h, "Red");
+            Assert.Equal("≪", h.Text("SubMenu/Control/PivotPlayList/PlayList/Mark"));
+            h.Run("call SubMenu bl_SubMenu on_button_playlist");
+            Assert.Empty(h.Rows("PlayList"));
+            Assert.Equal(2, h.ReadList("MS3D_BasicPlayList.PLT").Length);
+        }
+    }
+
+    [Fact]
+    public void PlayListsAreEditedSavedCreatedAndLoaded()
+    {
+        using (var h = new Harness())
+        {
+            Scan(h);
+            var fileFind = h.Get<FileFindAllMusic>("FileFind");
+            foreach (string f in new[] { "Jazz/blue.wav", "Jazz/green.wav", "Rock/red.wav" }) fileFind.AddMusicFileInPlayList(h.Path_("Music/" + f), true);
+            Assert.Equal(new[] { "blue", "green", "red" }, h.Rows("PlayList"));
+            Assert.Contains("PlayList/Content/item_0/Time: 0:01", h.Show("PlayList"));
+
+            h.Run("call PlayListButtons BottomButtonAudio onButton4Click");
+            Click(h, "green", "PlayList");
+            Assert.Contains("Mark: [v]", h.Show(h.Row("green", "PlayList")));
+            h.Run("call PlayListButtons BottomButtonAudio onButton3Click");
+            Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+            Assert.Equal(2 + 4, h.ReadList("MS3D_BasicPlayList.PLT").Length);
+
+            h.Run("call PlayListButtons BottomButtonAudio onButton2Click");
+            Assert.Equal("Save as ..", h.Text("NewList/Subject"));
+            h.Run("set NewList/Text Text text copy");
+            h.Run("call FileFind FileFindAllMusic makeNewPlayListFile");
+            Assert.Equal("copy.PLT", h.Text("PlayListName"));
+            Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+            h.Run("call PlayListButtons BottomButtonAudio onButton1Click");
+            h.Run("set NewList/Text Text text empty");
+            h.Run("call FileFind FileFindAllMusic makeNewPlayListFile");
+            Assert.Equal("empty.PLT", h.Text("PlayListName"));
+            Assert.Empty(h.Rows("PlayList"));
+
+            h.Run("call PlayListButtons BottomButtonAudio onButton3Click");
+            Assert.Equal(new[] { "MS3D_BasicPlayList.PLT", "copy.PLT", "empty.PLT" }, h.Rows("PlayList").OrderBy(r => r, StringComparer.Ordinal));
+            Click(h, "copy.PLT", "PlayList");
+            Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+            Assert.Equal("copy.PLT", h.Text("PlayListName"));
+            Assert.Equal("New list", h.Text("PlayListButtons/Button1/Text"));
+            h.Run("call PlayListButtons BottomButtonAudio onButton3Click");
+            h.Run("call PlayListButtons BottomButtonAudio onButton4Click");
+            Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+        }
+    }
+
+    static short[] Samples(string wav)
+    {
+        byte[] b = File.ReadAllBytes(wav);
+        return Enumerable.Range(0, (b.Length - 44) / 2).Select(i => BitConverter.ToInt16(b, 44 + 2 * i)).ToArray();
+    }
+
+    [Fact]
+    public void PlayingSendsTheSoundThroughTheEffectAndCountsTheTrack()
+    {
+        using (var h = new Harness())
+        {
+            h.Wav("Music/long.wav", 3, "Long", "A", "B", "C");
+            Scan(h);
+            Play(h, "Long");
+            Assert.Equal(h.Path_("Music/long.wav"), h.ReadList("MS3D_RecentMusicList.MS3")[2]);
+            h.Step(0.5f);
+            h.Run("set AudioPlayer bl_AudioPlayer is3DEffect false");
+            h.Step(2.6f);
+            short[] input = Samples(h.Path_("Music/long.wav")), output = Samples(h.Settings.AudioOut);
+            Assert.Equal(3 * 44100 * 2, output.Length);
+            int early = 44100 / 5 * 2, late = 44100 * 2 * 2, span = 44100;
+            Assert.True(Enumerable.Range(early, span).Sum(i => Math.Abs(input[i] - output[i])) > span * 100);
+            Assert.All(Enumerable.Range(late, span), i => Assert.InRange(output[i] - input[i], -2, 2));
+
+            File.Delete(h.Path_("Music/Jazz/blue.wav"));
+            Click(h, "Blue");
+            h.Run("call SubMenu bl_SubMenu on_button_play");
+            h.Step(0.3f);
+            Assert.Contains("The file does not exist: " + h.Path_("Music/Jazz/blue.wav"), h.Log);
+            Assert.Equal("Long", h.Text("Title/Text"));
+        }
+    }
+
+    [Fact]
+    public void StreamsListTheChartsAndRadioAndPlayThem()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 0");
+            h.Until(() => h.Rows("RadioList").Length == 2);
+            Assert.Equal(new[] { "Rain", "Fan" }, h.Rows("RadioList"));
+            Assert.Contains("SubTxt: 1) license : cc0", h.Show("RadioList"));
+            h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 2");
+            h.Until(() => h.Rows("RadioList").SequenceEqual(new[] { "Hum" }));
+            h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 1");
+            h.Until(() => h.Rows("RadioList").SequenceEqual(new[] { "Birds" }));
+            Click(h, "Birds", "RadioList");
+            h.Run("call SubMenu bl_SubMenu on_button_play");
+            if (!h.Get<MusicMgr_Android>("Plugin").isWifi())
+            {
+                Assert.Equal("Wifi is off. Data Fees may apply. continue ? ", h.Text("WifiYN/Text"));
+                h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+            }
+            h.Until(() => h.Text("Title/Text") == "Birds");
+
+            File.WriteAllLines(h.Data("MS3D_AllRadioList.MS3"), new[] { "MS3D All Radio List", "Ver 1.0.1", "Local FM", h.Path_("Music/Rock/red.wav"), "Pop", "me", "eng" }, System.Text.Encoding.Unicode);
+            h.Run("call FileFind FileFindAllMusic AllRadioListPreSearch");
+            h.Run("call FileFind FileFindAllMusic BasicRadioListAdd");
+            h.Run("call FileFind FileFindAllMusic AllRadioListPreSearch");
+            Assert.Equal(new[] { "Local FM", "M4U Cast", "Ballade Top20", "Dance Top20", "181.fm 90s Country" }, h.Rows("RadioList"));
+            Click(h, "Local FM", "RadioList");
+            h.Run("call SubMenu bl_SubMenu on_button_play");
+            h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+            h.Until(() => h.Text("Title/Text") == "Local FM");
+        }
+    }
+
+    [Fact]
+    public void TheSleepTimerShowsItsLengthAndCountsDownAndMinusOneClears()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("call FileFind FileFindAllMusic SetSleepTimeButton 12");
+            Assert.Equal("4 h 30 m ", h.Text("SleepTime"));
+            h.Run("call FileFind FileFindAllMusic SetSleepTimeButton 0");
+            Assert.Equal("0 h 10 m ", h.Text("SleepTime"));
+            Assert.False(h.Scene.Find("SleepTimeSelect").activeSelf);
+            h.Step(1.1f);
+            Assert.StartsWith("remained time : 0 h 9 m 5", h.Text("SleepTimeBox"));
+            h.Run("call FileFind FileFindAllMusic SetSleepTimeButton -1");
+            Assert.Equal("Sleep Time", h.Text("SleepTime"));
+            Assert.Equal("0", h.Run("call Plugin MusicMgr_Android get_sleep_time"));
+        }
+    }
+
+    [Fact]
+    public void TheThreeDEffectTakesPresetsSlidersTypedValuesAndSlots()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("call AudioPlayer bl_AudioEffect BaseEffectMode_Set 1");
+            Assert.Equal(0.8f, h.Get<Image>("OpenEP/Mode").color.a);
+            Assert.Equal(0.15f, h.Get<Image>("KernelEP/Mode").color.a);
+            h.Run("set Bass Slider value 0.7");
+            Assert.Equal("0.70", h.Text("Bass/value"));
+            h.Run("set Bass/Input InputField text 0.25");
+            h.Run("set Bass/Input InputField text 5");
+            Assert.Equal(0.25f, h.Get<Slider>("Bass").value);
+            Assert.StartsWith("error: FormatException", h.Run("set Bass/Input InputField text"));
+            h.Run("call AudioPlayer bl_AudioEffect onChange3D_mode 6");
+            Assert.Equal("Parameter is saved in slot 1.", h.Text("EffectMessage/Text"));
+            h.Run("set Bass Slider value 0.9");
+            h.Run("call AudioPlayer bl_AudioEffect onChange3D_mode 1");
+            Assert.Equal(0.25f, h.Get<Slider>("Bass").value);
+            h.Run("call AudioPlayer bl_AudioEffect onChange3D_mode 4");
+            Assert.Equal("Save data is not found.", h.Text("EffectMessage/Text"));
+            float speaker = h.Get<Image>("Speaker").color.a;
+            h.Run("call AudioPlayer bl_AudioEffect SpeakerModeToggle_Set");
+            Assert.NotEqual(speaker, h.Get<Image>("Speaker").color.a);
+            h.Run("set Spatial Slider value 0.6");
+            h.Start();
+            Assert.Equal(0.6f, h.Get<Slider>("Spatial").value);
+            h.Run("call AudioPlayer bl_AudioEffect initialize_BassMixer");
+            Assert.Equal(0.4f, h.Get<Slider>("Spatial").value);
+        }
+    }
+
+    [Fact]
+    public void TheEqualizerTakesPresetsTheUserStoreAndTypedValuesWithinTwelve()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("call AudioPlayer bl_AudioEffect onChangeEQ_mode 8");
+            Assert.Equal("Rock", h.Text("EQName"));
+            Assert.Equal(8f, h.Get<Slider>("EQ00").value);
+            h.Run("set EQ03 Slider value -2.5");
+            h.Run("set EQ04/Input InputField text 13");
+            Assert.Equal(-8f, h.Get<Slider>("EQ04").value);
+            h.Run("set EQ04/Input InputField text -12");
+            h.Run("call AudioPlayer bl_AudioEffect onChangeEQ_mode 12");
+            h.Run("call AudioPlayer bl_AudioEffect initialize_EQgain");
+            Assert.Equal(0f, h.Get<Slider>("EQ03").value);
+            h.Run("call AudioPlayer bl_AudioEffect onChangeEQ_mode 11");
+            Assert.Equal("User", h.Text("EQName"));
+            Assert.Equal(-2.5f, h.Get<Slider>("EQ03").value);
+            Assert.Equal(-12f, h.Get<Slider>("EQ04").value);
+            h.Run("set EQ05 Slider value 3");
+            h.Start();
+            Assert.Equal(3f, h.Get<Slider>("EQ05").value);
+        }
+    }
 }
