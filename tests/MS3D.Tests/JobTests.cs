@@ -420,4 +420,292 @@ public class JobTests
             Assert.Equal(3f, h.Get<Slider>("EQ05").value);
         }
     }
+
+    /// <summary>A block of 1024 interleaved stereo frames of a loud two-tone signal.</summary>
+    public static float[] Block(float amplitude, int start = 0)
+    {
+        var data = new float[2048];
+        for (int i = 0; i < 1024; i++)
+        {
+            data[2 * i] = amplitude * (float)Math.Sin(2 * Math.PI * 60 * (start + i) / 44100);
+            data[2 * i + 1] = amplitude * (float)Math.Sin(2 * Math.PI * 3000 * (start + i) / 44100);
+        }
+        return data;
+    }
+
+    [Fact]
+    public void TheEffectChangesStereoBlocksWithinRangeAndFadesBackToTheInput()
+    {
+        using (var h = new Harness(false))
+        {
+            var effect = h.Get<bl_AudioEffect>("AudioPlayer");
+            for (int n = 0; n < 50; n++) effect.SoulMateEffectSetereo(Block(0.9f, n * 1024), false);
+            Assert.Equal(Block(0.9f, 50 * 1024), Process(effect, 50, false));
+            float[] wet = null;
+            for (int n = 51; n < 100; n++) wet = Process(effect, n, true);
+            Assert.True(wet.Zip(Block(0.9f, 99 * 1024), (a, b) => Math.Abs(a - b)).Sum() > 100);
+            Assert.All(wet, x => Assert.InRange(x, -1f, 1f));
+            for (int n = 100; n < 150; n++) wet = Process(effect, n, false);
+            Assert.Equal(Block(0.9f, 149 * 1024), wet);
+        }
+    }
+
+    static float[] Process(bl_AudioEffect effect, int n, bool on)
+    {
+        float[] data = Block(0.9f, n * 1024);
+        effect.SoulMateEffectSetereo(data, on);
+        return data;
+    }
+
+    [Fact]
+    public void AdsShowAnInterstitialEachFifthPlayAndExtendTheStopTimeByALevel()
+    {
+        using (var h = new Harness(false))
+        {
+            for (int i = 0; i < 4; i++) h.Run("call Admob AdMobMoney show_AdmobInterstitial");
+            h.Step(0.2f);
+            Assert.DoesNotContain("Interstitial ad shown", h.Log);
+            h.Run("call Admob AdMobMoney show_AdmobInterstitial");
+            h.Step(1);
+            Assert.Contains("Interstitial ad shown", h.Log);
+            Assert.Equal("level 0", h.Text("AdLevel"));
+
+            Advertisement.NotReady.Add("rewardedVideo");
+            h.Run("call Admob AdMobMoney Update_DateTimeForStopAd");
+            Advertisement.NotReady.Clear();
+            Assert.Equal("After internet connection, rerun app.", h.Text("AdMessage/Text"));
+            if (h.Get<MusicMgr_Android>("Plugin").isInternet())
+            {
+                h.Run("call Admob AdMobMoney Update_DateTimeForStopAd");
+                h.Step(1.1f);
+                Assert.Equal("level 1", h.Text("AdLevel"));
+                Assert.Equal("Ad. stop time : 0.17 hours.", h.Text("AdStopTime"));
+                int shown = h.Log.Split("Interstitial ad shown").Length;
+                for (int i = 0; i < 10; i++) h.Run("call Admob AdMobMoney show_AdmobInterstitial");
+                h.Step(0.2f);
+                Assert.Equal(shown, h.Log.Split("Interstitial ad shown").Length);
+            }
+        }
+    }
+
+    [Fact]
+    public void ThePlayViewShowsHidesLocksAndLaysOutByOrientation()
+    {
+        using (var h = new Harness(false))
+        {
+            var title = h.Get<bl_ScrollTitle>("Title");
+            h.Run("call Title bl_ScrollTitle EnablePlayBox");
+            h.Step(0.6f);
+            Assert.Equal("True", h.Run("call Title bl_ScrollTitle get_playmode"));
+            Assert.False(h.Scene.Find("ShowPlayButton").activeSelf);
+            h.Run("call Title bl_ScrollTitle Lock_Play");
+            Press(h, 500, 1000);
+            Assert.Equal("True", h.Run("call Title bl_ScrollTitle get_playmode"));
+            h.Run("call Title bl_ScrollTitle Unlock_Play");
+            Press(h, 500, 100);
+            Assert.Equal("True", h.Run("call Title bl_ScrollTitle get_playmode"));
+            Press(h, 500, 1000);
+            h.Step(0.6f);
+            Assert.Equal("False", h.Run("call Title bl_ScrollTitle get_playmode"));
+            Assert.True(h.Scene.Find("ShowPlayButton").activeSelf);
+
+            h.Run("call Title bl_ScrollTitle Unlock_3D");
+            h.Step(0.6f);
+            Assert.Equal(0, h.Get<RectTransform>("Lock3D").localScale.y);
+            h.Run("call Title bl_ScrollTitle Lock_EQ");
+            h.Step(0.6f);
+            Assert.Equal(1, h.Get<RectTransform>("LockEQ").localScale.y);
+
+            h.Run("call Title bl_ScrollTitle on_visaulmode1");
+            Assert.False(h.Scene.Find("PlaySubMenu/Visual").activeSelf);
+            h.Run("call Title bl_ScrollTitle EnablePlayBox");
+            h.Step(0.6f);
+            Assert.Equal(0.1f, title.m_ImgIcon.color.a, 3);
+            Assert.Equal(30, title.m_LyricRect.localEulerAngles.x);
+
+            h.Run("call Title bl_ScrollTitle EnableControlSetBox");
+            Press(h, 500, 100);
+            h.Step(0.3f);
+            Assert.False(title.showSetFlag);
+
+            h.Run("call Title bl_ScrollTitle ShowLyric la_la");
+            h.Run("call Title bl_ScrollTitle MoveLyricYpos 10");
+            Assert.Equal("la_la", h.Text("LyricBox/Lyric"));
+            Assert.Equal(29, h.Get<RectTransform>("LyricBox/Lyric").offsetMax.y);
+
+            h.Run("screen 1920 1080");
+            h.Step(0.1f);
+            Assert.Equal(-960, h.Get<RectTransform>("PlayView/ImgIcon").offsetMax.x);
+            Assert.Equal(150, h.Get<RectTransform>("Lock3DButton").anchoredPosition.y);
+            h.Run("screen 1080 1920");
+            h.Step(0.1f);
+            Assert.Equal(0, h.Get<RectTransform>("PlayView/ImgIcon").offsetMax.x);
+        }
+    }
+
+    static void Press(Harness h, float x, float y)
+    {
+        h.Run("press " + x + " " + y);
+        h.Step(0.04f);
+        h.Run("release");
+        h.Step(0.04f);
+    }
+
+    [Fact]
+    public void TheSubMenuOpensAtThePointerAndClosesAfterAPress()
+    {
+        using (var h = new Harness())
+        {
+            Scan(h);
+            Engine.SetPointer(300, 800);
+            Click(h, "Green");
+            h.Step(0.3f);
+            Assert.Equal(new Vector2(300 - 540, 800 - 960), h.Get<RectTransform>("SubMenu").anchoredPosition);
+            Assert.Equal(new Vector2(0, 150), h.Get<RectTransform>("SubMenu/Control/PivotPlay/Play").anchoredPosition);
+            h.Run("press 10 10");
+            h.Step(0.02f);
+            h.Run("call SubMenu bl_SubMenu on_pointerdown");
+            h.Step(0.3f);
+            Assert.True(h.Scene.Find("SubMenu").activeSelf);
+            Press(h, 10, 10);
+            h.Step(0.3f);
+            Assert.False(h.Scene.Find("SubMenu").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ThePagerSnapsOnePageASwipeTiltsAndLaysOutAgain()
+    {
+        using (var h = new Harness(false))
+        {
+            var snap = h.Get<HorizontalScrollSnap>("Pager");
+            h.Run("drag Pager -300 0");
+            h.Step(5);
+            Assert.Equal(1, snap.getIndex());
+            Assert.Equal(-7.5f, h.Scene.World.transform.Find("CameraPivot").localEulerAngles.y, 1);
+            h.Run("drag Pager -8 0");
+            h.Step(2);
+            Assert.Equal(1, snap.getIndex());
+            h.Run("drag Fix -300 0");
+            h.Step(2);
+            Assert.Equal(2, snap.getIndex());
+            h.Run("screen 1920 1080");
+            h.Step(0.6f);
+            var scroll = h.Get<ScrollRectI>("Pager");
+            Assert.Equal(6 * 1920, h.Get<RectTransform>("Container").sizeDelta.x);
+            Assert.Equal(2, snap.getIndex());
+            Assert.Equal(0.4f, scroll.horizontalNormalizedPosition, 3);
+
+            scroll.inertia = true;
+            scroll.velocity = new Vector2(-100, 0);
+            h.Run("drag Fix 0 0");
+            h.Step(0.2f);
+            Assert.Equal(Vector2.zero, scroll.velocity);
+        }
+    }
+
+    [Fact]
+    public void TheTopAndBottomBarsFollowADragAndSlideHome()
+    {
+        using (var h = new Harness(false))
+        {
+            h.Run("drag MusicPanel 0 -120");
+            Assert.Equal(-30, h.Get<RectTransform>("TopBar").anchoredPosition.y);
+            Assert.Equal(15, h.Get<RectTransform>("BottomBar").anchoredPosition.y);
+            h.Step(1.1f);
+            Assert.Equal(-46, h.Get<RectTransform>("TopBar").anchoredPosition.y);
+            Assert.Equal(60, h.Get<RectTransform>("ScrollBar").offsetMin.y);
+            h.Run("drag MusicPanel 0 400");
+            h.Step(1.1f);
+            Assert.Equal(46, h.Get<RectTransform>("TopBar").anchoredPosition.y);
+            Assert.Equal(-15, h.Get<RectTransform>("BottomBar").anchoredPosition.y);
+            Assert.Equal(0, h.Get<RectTransform>("ScrollBar").offsetMin.y);
+            h.Run("drag MusicPanel -300 -40");
+            Assert.Equal(46, h.Get<RectTransform>("TopBar").anchoredPosition.y);
+            h.Step(2);
+            Assert.Equal(1, h.Get<HorizontalScrollSnap>("Pager").getIndex());
+        }
+    }
+
+    [Fact]
+    public void TheSmallPiecesToggleRotateOrbitRebindShadersAndShapeRows()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("call EQButton EQButton onEQButton");
+            Assert.False(h.Scene.Find("EQButtons").activeSelf);
+            h.Run("call EQButton EQButton onEQButton");
+            Assert.True(h.Scene.Find("EQButtons").activeSelf);
+            float angle = h.Get<RectTransform>("Album").localEulerAngles.y;
+            Vector3 orbit = h.Scene.World.transform.Find("Orbit").position;
+            h.Step(1);
+            Assert.InRange(h.Get<RectTransform>("Album").localEulerAngles.y - angle, 16, 22);
+            Vector3 moved = h.Scene.World.transform.Find("Orbit").position;
+            Assert.NotEqual(orbit, moved);
+            Assert.Equal(10, moved.magnitude, 3);
+            Assert.Same(Shader.Find("Standard"), h.Scene.World.transform.Find("Stage").GetComponent<Renderer>().sharedMaterials[0].shader);
+
+            Scan(h);
+            PlayerPrefs.SetInt("album_shape", 1);
+            h.Run("call FileList VerticalScrollView chageAlbumShape");
+            Assert.False(h.Scene.Find(h.Row("Blue") + "/Mask").GetComponent<Mask>().enabled);
+        }
+    }
+
+    [Fact]
+    public void TheHelpersCountLinesFindTextAndSortAccountClasses()
+    {
+        using (var h = new Harness(false))
+        {
+            Assert.Equal(2, h.Get<FindString>("Utils").getLineNum("a\r\nb"));
+            Assert.Equal("True", h.Run("call Utils FindString IsContainString abc b"));
+            Assert.Equal("03_은행_B", h.Run("call Utils AccountClassSub GetSortNameOfAccoutClass 은행"));
+            Assert.Equal("10_장기부채_A", h.Run("call Utils AccountClassSub GetSortNameOfAccoutClassBar 장기부채"));
+            Assert.Equal("16_기타_B", h.Run("call Utils AccountClassSub GetSortNameOfAccoutClass 모름"));
+            Assert.Equal(string.Empty, h.Run("call Utils OnDealR OnDeal"));
+        }
+    }
+
+    [Fact]
+    public void AlbumPicturesAreAndroidOnlySoRowsKeepTheirIcons()
+    {
+        using (var h = new Harness())
+        {
+            Scan(h);
+            h.Run("call FileFind FileFindAllMusic FolderButton");
+            h.Step(0.6f);
+            string jazz = h.Row("Jazz");
+            Assert.True(h.Scene.Find(jazz + "/ImgIconDir").activeSelf);
+            Assert.False(h.Scene.Find(jazz + "/Mask/ImgIcon").activeSelf);
+            h.Run("call FileFind FileFindAllMusic AllMusicFilesButton");
+            h.Step(0.6f);
+            Assert.Null(h.Get<RawImage>(h.Row("Blue") + "/Mask/ImgIcon").texture);
+        }
+    }
+
+    [Fact]
+    public void TheFileBoxSetsUpMovesIntoFoldersAndAnswersYesAndNo()
+    {
+        using (var h = new Harness())
+        {
+            var fileFind = h.Get<FileFindAllMusic>("FileFind");
+            string answer = null;
+            fileFind.callbackYes = s => answer = s;
+            fileFind.callbackNo = () => answer = "no";
+            h.Run("call FileFind FileFindAllMusic setup OPEN wav|mp3");
+            Assert.Equal("*.wav;*.mp3", h.Text("FileBox/Placeholder"));
+            Assert.Equal("Open", h.Text("FileBox/OpenSave/Text"));
+            Directory.CreateDirectory(h.Path_("Box/Inner"));
+            h.Run("set FileInput InputField text Box/Inner/");
+            Assert.Equal("Searching Musicfiles : " + h.Path_("Box/Inner") + "/", h.Text("Message/Text"));
+            h.Run("call FileFind FileFindAllMusic upDirectory");
+            Assert.Equal("Searching Musicfiles : " + h.Path_("Box") + "/", h.Text("Message/Text"));
+            h.Run("set FileInput InputField text " + h.Path_("Music/Jazz/blue"));
+            Assert.Equal(h.Path_("Music/Jazz/blue.wav"), answer);
+            h.Run("call FileFind FileFindAllMusic No");
+            Assert.Equal("no", answer);
+            h.Run("call FileFind FileFindAllMusic setup SAVE wav");
+            Assert.Equal("Save", h.Text("FileBox/OpenSave/Text"));
+        }
+    }
 }
