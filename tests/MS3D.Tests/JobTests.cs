@@ -500,9 +500,11 @@ public class JobTests
             Assert.False(h.Scene.Find("ShowPlayButton").activeSelf);
             h.Run("call Title bl_ScrollTitle Lock_Play");
             Press(h, 500, 1000);
+            h.Step(0.6f);
             Assert.Equal("True", h.Run("call Title bl_ScrollTitle get_playmode"));
             h.Run("call Title bl_ScrollTitle Unlock_Play");
             Press(h, 500, 100);
+            h.Step(0.6f);
             Assert.Equal("True", h.Run("call Title bl_ScrollTitle get_playmode"));
             Press(h, 500, 1000);
             h.Step(0.6f);
@@ -700,8 +702,8 @@ public class JobTests
             Assert.Equal("Searching Musicfiles : " + h.Path_("Box/Inner") + "/", h.Text("Message/Text"));
             h.Run("call FileFind FileFindAllMusic upDirectory");
             Assert.Equal("Searching Musicfiles : " + h.Path_("Box") + "/", h.Text("Message/Text"));
-            h.Run("set FileInput InputField text " + h.Path_("Music/Jazz/blue"));
-            Assert.Equal(h.Path_("Music/Jazz/blue.wav"), answer);
+            h.Run("set FileInput InputField text " + h.Path_("Music/Rock/tone"));
+            Assert.Equal(h.Path_("Music/Rock/tone.mp3"), answer);
             h.Run("call FileFind FileFindAllMusic No");
             Assert.Equal("no", answer);
             h.Run("call FileFind FileFindAllMusic setup SAVE wav");

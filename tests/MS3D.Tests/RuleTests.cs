@@ -75,10 +75,13 @@ public class RuleTests
     {
         using (var h = new Harness())
         {
+            h.Run("call FileFind FileFindAllMusic searchingAllMusicFiles");
+            h.Until(() => h.Rows().Length == 4);
             MusicPlugin.AudioPlugin.StorageRoot = h.Path_("nowhere");
             h.Run("call FileFind FileFindAllMusic searchingAllMusicFiles");
             h.Until(() => !h.Scene.Find("Message").activeSelf);
             Assert.Equal("-1", h.Run("call Plugin MusicMgr_Android searchAF_get_thread_status"));
+            Assert.Equal("4", h.Run("call Plugin MusicMgr_Android get_AF_size"));
             Assert.Empty(h.Rows());
             MusicPlugin.AudioPlugin.StorageRoot = h.Storage;
             h.Run("call FileFind FileFindAllMusic searchingAllMusicFiles");
