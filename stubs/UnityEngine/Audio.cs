@@ -16,7 +16,6 @@ namespace UnityEngine
         public int channels { get; internal set; }
         public int frequency { get; internal set; }
         public int samples { get { return m_Data.Length / channels; } }
-        public float length { get { return samples / (float)frequency; } }
     }
 
     public class AudioSource : Behaviour
@@ -117,13 +116,11 @@ namespace UnityEngine
     {
         readonly Task m_Load;
         byte[] m_Bytes;
-        public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return m_Load.IsCompleted; } }
 
         public WWW(string url)
         {
-            this.url = url;
             m_Load = Task.Run(async () =>
             {
                 try

@@ -27,7 +27,7 @@ namespace UnityEngine
             AudioSource.s_Sources.Clear();
             AudioDevice.Close();
             Time.time = 0; Time.deltaTime = 0; s_Frame = 0;
-            Input.s_Down = Input.s_Up = Input.s_Held = Input.s_PendingDown = Input.s_PendingUp = false;
+            Input.s_Down = Input.s_Up = Input.s_PendingDown = Input.s_PendingUp = false;
             PlayerPrefs.s_Values = null;
         }
 

@@ -113,7 +113,7 @@ namespace UnityEngine
         }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
-        public bool active { get { return m_ActiveSelf; } set { SetActive(value); } }
+        public bool active { get { return m_ActiveSelf; } }
 
         public bool activeInHierarchy
         {
@@ -175,21 +175,6 @@ namespace UnityEngine
             if (!includeInactive && !go.activeInHierarchy) return;
             list.AddRange(go.m_Components.OfType<T>());
             foreach (Transform child in go.transform.m_Children) Collect(child.gameObject, includeInactive, list);
-        }
-
-        /// <summary>An active object by name, or by a path from a root object such as "Canvas/Panel".</summary>
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Trim('/').Split(new[] { '/' }, 2);
-            foreach (GameObject go in Engine.s_Objects.ToList())
-            {
-                if (go.name != parts[0] || !go.activeInHierarchy) continue;
-                if (parts.Length == 1) return go;
-                if (go.transform.m_Parent != null) continue;
-                Transform t = go.transform.Find(parts[1]);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
         }
     }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+    public enum ScreenOrientation { Portrait, LandscapeLeft }
 
     public static class Screen
     {
@@ -25,13 +25,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool s_Down, s_Up, s_Held, s_PendingDown, s_PendingUp;
+        internal static bool s_Down, s_Up, s_PendingDown, s_PendingUp;
         public static Vector3 mousePosition { get; internal set; }
 
         internal static void BeginFrame()
         {
-            if (s_PendingDown) { s_Down = true; s_Held = true; s_PendingDown = false; }
-            else if (s_PendingUp) { s_Up = true; s_Held = false; s_PendingUp = false; }
+            if (s_PendingDown) { s_Down = true; s_PendingDown = false; }
+            else if (s_PendingUp) { s_Up = true; s_PendingUp = false; }
         }
 
         internal static void EndFrame() { s_Down = s_Up = false; }
@@ -40,9 +40,9 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android }
 
-    public enum SystemLanguage { English, Korean, Japanese, Unknown }
+    public enum SystemLanguage { English, Korean }
 
     public static class Application
     {
@@ -141,17 +141,14 @@ namespace UnityEngine
         public Material[] sharedMaterials = new Material[0];
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
         IntPtr m_Native;
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { }
 
         public static Texture2D CreateExternalTexture(int width, int height, TextureFormat format, bool mipmap, bool linear, IntPtr nativeTex)
         {
