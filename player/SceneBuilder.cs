@@ -155,10 +155,8 @@ public static class SceneBuilder
         bottom.m_PlugInAudio = plugin;
         bottom.m_FileFind = fileFind;
         bottom.m_VerticalSView = fileView;
-        bottom.button1 = Button(bottom.transform, "Button1");
-        bottom.button2 = Button(bottom.transform, "Button2");
-        bottom.button3 = Button(bottom.transform, "Button3");
-        bottom.button4 = Button(bottom.transform, "Button4");
+        GameObject[] bottomButtons = Enumerable.Range(1, 4).Select(i => Button(bottom.transform, "Button" + i)).ToArray();
+        bottom.button1 = bottomButtons[0]; bottom.button2 = bottomButtons[1]; bottom.button3 = bottomButtons[2]; bottom.button4 = bottomButtons[3];
         bottom.img_button3 = Node(bottom.button3.transform, "Img", typeof(Image)).GetComponent<Image>();
         bottom.img_button4 = Node(bottom.button4.transform, "Img", typeof(Image)).GetComponent<Image>();
         bottom.SearchYN = Node(c, "SearchYN");
@@ -179,10 +177,8 @@ public static class SceneBuilder
         bottomAudio.m_FileFind = fileFind;
         bottomAudio.m_VerticalSView = fileView;
         bottomAudio.m_VerticalSViewPlayList = playView;
-        bottomAudio.button1 = Button(bottomAudio.transform, "Button1");
-        bottomAudio.button2 = Button(bottomAudio.transform, "Button2");
-        bottomAudio.button3 = Button(bottomAudio.transform, "Button3");
-        bottomAudio.button4 = Button(bottomAudio.transform, "Button4");
+        GameObject[] bottomAudioButtons = Enumerable.Range(1, 4).Select(i => Button(bottomAudio.transform, "Button" + i)).ToArray();
+        bottomAudio.button1 = bottomAudioButtons[0]; bottomAudio.button2 = bottomAudioButtons[1]; bottomAudio.button3 = bottomAudioButtons[2]; bottomAudio.button4 = bottomAudioButtons[3];
         GameObject newList = Node(c, "NewList");
         bottomAudio.inputNewList = newList;
         bottomAudio.Subject = Label(newList.transform, "Subject");
