@@ -350,7 +350,6 @@ public static class SceneBuilder
         fileFind.fileInput.onEndEdit.AddListener(s => fileFind.EndEdit());
         fileFind.placeholder = Label(fileBox.transform, "Placeholder");
         fileFind.openSaveButton = Button(fileBox.transform, "OpenSave").GetComponent<Button>();
-        fileFind.openSaveButton.onClick.AddListener(fileFind.Yes);
 
         player.m_FileFind = fileFind;
         player.m_Admob = admob;

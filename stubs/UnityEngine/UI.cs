@@ -4,15 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> m_Calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void Invoke() { foreach (UnityAction c in m_Calls.ToArray()) c(); }
-    }
 
     public class UnityEvent<T0>
     {
@@ -56,10 +48,7 @@ namespace UnityEngine.UI
     public class Mask : Behaviour { }
     public class Outline : Behaviour { }
 
-    public class Button : Behaviour
-    {
-        public UnityEvent onClick = new UnityEvent();
-    }
+    public class Button : Behaviour { }
 
     public class Slider : Behaviour
     {
@@ -85,9 +74,8 @@ namespace UnityEngine.UI
         public class SubmitEvent : UnityEvent<string> { }
         public string text = string.Empty;
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public bool isFocused { get; private set; }
-        public void ActivateInputField() { isFocused = true; }
-        public void Select() { isFocused = true; }
+        public void ActivateInputField() { }
+        public void Select() { }
     }
 
     /// <summary>Moves its content by the pointer's delta, within the view, with inertia after a drag.</summary>
