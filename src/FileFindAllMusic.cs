@@ -253,7 +253,7 @@ public class FileFindAllMusic : MonoBehaviour
         // A sleep timer that is still running at startup gets its countdown label restored.
         if (m_plugInAudio.get_sleep_time() > 0)
         {
-            StartCoroutine(sleepTimeShow());
+            StartCoroutine("sleepTimeShow");
         }
     }
 
@@ -2126,16 +2126,15 @@ public class FileFindAllMusic : MonoBehaviour
             {
                 
                 temp = m_plugInAudio.soundcloud_get_track(id);
-                // A negative result skips the entry. Otherwise the details are read at chart index
-                // i, which assumes each favourite fetch lands at the same index as its position in
-                // the list.
+                // A negative result skips the entry. Otherwise the details are read at the chart
+                // index that the fetch returned.
                 if (temp >= 0)
                 {
-                    artwork_url = m_plugInAudio.sc_get_chartlist_artwork_url(i);
+                    artwork_url = m_plugInAudio.sc_get_chartlist_artwork_url(temp);
                     Debug.Log(" Unity : DPM --> artwork" + artwork_url);
-                    title = m_plugInAudio.sc_get_chartlist_title(i);
+                    title = m_plugInAudio.sc_get_chartlist_title(temp);
                     Debug.Log(" Unity : DPM --> title " + title);
-                    license = m_plugInAudio.sc_get_chartlist_license(i);
+                    license = m_plugInAudio.sc_get_chartlist_license(temp);
                 }
                 else
                 {
@@ -2544,7 +2543,7 @@ public class FileFindAllMusic : MonoBehaviour
                 SleepTime_Text.text = "Sleep Time";
             }
             SleepTimeBox_Text.text = "remained time : ";
-            StopCoroutine(sleepTimeShow());
+            StopCoroutine("sleepTimeShow");
 
         }
         else if (mode >= 0 && mode < 13)
@@ -2555,7 +2554,8 @@ public class FileFindAllMusic : MonoBehaviour
                 SleepTime_Text.text = sleep_time_type[mode] + " h " + sleep_time[mode] + " m ";
             }
 
-            StartCoroutine(sleepTimeShow());
+            StopCoroutine("sleepTimeShow");
+            StartCoroutine("sleepTimeShow");
         }
 
         if (SleepTime_Sel_Obj != null)
@@ -2581,7 +2581,7 @@ public class FileFindAllMusic : MonoBehaviour
 
         // Restarts itself, so the label refreshes about once a second for as long as this
         // component runs coroutines.
-        StartCoroutine(sleepTimeShow());
+        StartCoroutine("sleepTimeShow");
     }
 
     IEnumerator Disable_FileFindInput(GameObject m_g)
@@ -2663,7 +2663,7 @@ public class FileFindAllMusic : MonoBehaviour
 
         // Going up stops at a saved music folder or at the storage root and falls back to the
         // folder list. Otherwise it moves to the parent.
-        if ( !music_dir_list.Contains(Folderdir) && Directory.GetParent(Folderdir) != null && zero_dir != Folderdir)
+        if ( !music_dir_list.Contains(Folderdir) && Directory.GetParent(Folderdir) != null && Path.GetFullPath(zero_dir) != Path.GetFullPath(Folderdir))
         {
             Folderdir = Directory.GetParent(Folderdir).FullName;
             showDirFiles(Folderdir, true);

@@ -578,7 +578,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	// RefAdd
 	public void onChangeRefAdd_gain (float v) {
 
-		PlayerPrefs.SetFloat ("refadd_gain", v);
+		PlayerPrefs.SetFloat ("amp_gain", v);
 
 		SetSliderTxtValue(Slider_RefAdd, v);
 
@@ -754,8 +754,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	// overall Amp control
 	public void onChangeAmp_gain (float v) {
 
-		// Amp and RefAdd share Param3D[3] and native index 3. This writes "amp_gain", while
-		// onChangeRefAdd_gain writes "refadd_gain".
+		// Amp and RefAdd share Param3D[3] and native index 3, and both save it as "amp_gain".
 		PlayerPrefs.SetFloat ("amp_gain", v);
 
 		// Both labels are updated because both controls show the same value.

@@ -680,14 +680,14 @@ private float limit(float sample, ref bl_Soul3D.Tlimit b) {
     if (sample >= 0.0f) {i = 0;} else {i = 1;}
     float gain = 1.0f;
     // Two-region table lookup with linear interpolation. Below LMT_THR the step is 16. Above it
-    // the step is CMP_2DT (512). For example, envelop 3000 gives x = (3000-1024)/512 = 3.86, so p
-    // = 3 and q = 0.86. Past the last entry the gain is held at the final value.
+    // the step is LMT_2DT (256). For example, envelop 3000 gives x = (3000-1024)/256 = 7.72, so p
+    // = 7 and q = 0.72. Past the last entry the gain is held at the final value.
     if (b.envelop > LMT_THR) {
-        float x = ((b.envelop-LMT_THR)/CMP_2DT);
+        float x = ((b.envelop-LMT_THR)/LMT_2DT);
         int p = (int)x;
         float q = x-p;
-        if (p > (CMP_2TBL_NUM-1)) {
-            p = (CMP_2TBL_NUM-1);
+        if (p > (LMT_2TBL_NUM-1)) {
+            p = (LMT_2TBL_NUM-1);
             q = 0.0f;
         }
         gain = (1-q)*b.limit_tbl2[i,p]+q*b.limit_tbl2[i,p+1];
@@ -837,7 +837,7 @@ public void SoulMateEffectSetereo(float[] data, bool mode){
     // With w = 0 the mixing term drops out and only the first array is filtered. The second pair
     // of stages filters the output of the first.
     BiQuadMixBlk(Pcm0_L, Pcm0_R, Tem1_L, -0.0f, len, ref pl0);
-    BiQuadMixBlk(Pcm0_L, Pcm0_R, Tem1_R, -0.0f, len, ref pr0);
+    BiQuadMixBlk(Pcm0_R, Pcm0_L, Tem1_R, -0.0f, len, ref pr0);
     BiQuadMixBlk(Tem1_L, Tem1_R, Temp_L, 0.0f, len, ref pl1);
     BiQuadMixBlk(Tem1_R, Tem1_L, Temp_R, 0.0f, len, ref pr1);
     for (i = 0; i < len; i++) {

@@ -83,7 +83,10 @@ public class bl_SubMenu : MonoBehaviour {
 			}else{
 				m_FileFind.AddFavoriteMusicList (path, !Favorite_addOrdel);
 			}
-			m_musicfilelist.set_favorite(!Favorite_addOrdel);
+			// Only a row of the lists (modes 0 and 2) has a star to change.
+			if (m_menuMode == 0 || m_menuMode == 2){
+				m_musicfilelist.set_favorite(!Favorite_addOrdel);
+			}
 		}
 		gameObject.SetActive(false);
 	}

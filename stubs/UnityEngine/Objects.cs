@@ -227,7 +227,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
+        internal string m_Name;
         internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal float m_ResumeTime;
@@ -250,29 +250,36 @@ namespace UnityEngine
         /// <summary>Runs the routine at once up to its first yield, then each frame as its yields allow.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            return BeginCoroutine(routine, null);
+        }
+
+        /// <summary>Starts the routine that the method of that name returns; StopCoroutine(name) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return BeginCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
+        }
+
+        Coroutine BeginCoroutine(IEnumerator routine, string methodName)
+        {
             if (!gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = this, m_Routine = routine };
+            var co = new Coroutine { m_Owner = this, m_Name = methodName };
             co.m_Stack.Push(routine);
             Engine.s_Coroutines.Add(co);
             Engine.Advance(co);
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine)
+        /// <summary>Stops every coroutine of this behaviour that was started by that method name.</summary>
+        public void StopCoroutine(string methodName)
         {
             foreach (Coroutine co in Engine.s_Coroutines)
             {
-                if (co.m_Owner == this && co.m_Routine == routine) co.m_Done = true;
+                if (co.m_Owner == this && co.m_Name == methodName) co.m_Done = true;
             }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.m_Done = true;
         }
 
         public void StopAllCoroutines()

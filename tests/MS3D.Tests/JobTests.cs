@@ -118,6 +118,8 @@ public class JobTests
             Assert.Equal(new[] { "../", "Jazz", "Rock" }, h.Rows().OrderBy(r => r, StringComparer.Ordinal));
             Click(h, "../");
             Assert.Equal(new[] { "../", "Android", "Music" }, h.Rows().OrderBy(r => r, StringComparer.Ordinal));
+            Click(h, "../");
+            Assert.Equal(new[] { "Root (sdcard)", "Jazz", "Rock" }, h.Rows());
         }
     }
 
@@ -158,9 +160,19 @@ public class JobTests
             h.Until(() => h.Rows("RadioList").Length == 2);
             Click(h, "Fan", "RadioList");
             h.Run("call SubMenu bl_SubMenu on_button_favorite");
-            Assert.Equal(new[] { "0 12" }, h.ReadList("MS3D_FavoriteURLMusicList.MS3").Skip(2));
+            Click(h, "Rain", "RadioList");
+            h.Run("call SubMenu bl_SubMenu on_button_favorite");
+            Assert.Equal(new[] { "0 11", "0 12" }, h.ReadList("MS3D_FavoriteURLMusicList.MS3").Skip(2));
+            File.WriteAllText(h.Settings.Catalogue, "[{\"id\":\"12\",\"title\":\"Fan\",\"license\":\"cc-by\",\"artwork_url\":\"\",\"genre\":\"Sleepy sound\",\"stream_url\":\"Music/Jazz/green.wav\"}]");
             h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 3");
             Assert.Equal(new[] { "Fan" }, h.Rows("RadioList"));
+
+            h.Start();
+            h.Get<FileFindAllMusic>("FileFind").AddMusicFileInPlayList(h.Path_("Music/Rock/red.wav"), true);
+            Click(h, "red", "PlayList");
+            Assert.Equal(string.Empty, h.Run("call SubMenu bl_SubMenu on_button_favorite"));
+            Assert.False(h.Scene.Find("SubMenu").activeSelf);
+            Assert.Equal(new[] { h.Path_("Music/Rock/red.wav") }, h.ReadList("MS3D_FavoriteMusicList.MS3").Skip(2));
         }
     }
 
@@ -358,9 +370,12 @@ public class JobTests
             Assert.False(h.Scene.Find("SleepTimeSelect").activeSelf);
             h.Step(1.1f);
             Assert.StartsWith("remained time : 0 h 9 m 5", h.Text("SleepTimeBox"));
+            h.Run("call FileFind FileFindAllMusic SetSleepTimeButton 1");
             h.Run("call FileFind FileFindAllMusic SetSleepTimeButton -1");
             Assert.Equal("Sleep Time", h.Text("SleepTime"));
             Assert.Equal("0", h.Run("call Plugin MusicMgr_Android get_sleep_time"));
+            h.Step(1.1f);
+            Assert.Equal("remained time : ", h.Text("SleepTimeBox"));
         }
     }
 
@@ -389,8 +404,12 @@ public class JobTests
             h.Run("call AudioPlayer bl_AudioEffect SpeakerModeToggle_Set");
             Assert.NotEqual(speaker, h.Get<Image>("Speaker").color.a);
             h.Run("set Spatial Slider value 0.6");
+            h.Run("set RefAdd Slider value 0.8");
             h.Start();
             Assert.Equal(0.6f, h.Get<Slider>("Spatial").value);
+            Assert.Equal("0.80", h.Text("RefAdd/value"));
+            h.Run("call AudioPlayer bl_AudioEffect BaseEffectMode_Set 2");
+            Assert.Equal("0.80", h.Text("RefAdd/value"));
             h.Run("call AudioPlayer bl_AudioEffect initialize_BassMixer");
             Assert.Equal(0.4f, h.Get<Slider>("Spatial").value);
         }

@@ -170,6 +170,41 @@ public class RuleTests
         }
     }
 
+    /// <summary>The loudest sample of each channel once the effect has settled on a steady tone.</summary>
+    static (float left, float right) Peaks(bl_AudioEffect effect, float left, float right, float hz)
+    {
+        effect.SoulMate_Status_Init();
+        var data = new float[2048];
+        for (int n = 0; n < 100; n++)
+        {
+            for (int i = 0; i < 1024; i++)
+            {
+                float s = (float)Math.Sin(2 * Math.PI * hz * (n * 1024 + i) / 44100);
+                data[2 * i] = left * s;
+                data[2 * i + 1] = right * s;
+            }
+            effect.SoulMateEffectSetereo(data, true);
+        }
+        return (data.Where((x, i) => i % 2 == 0).Max(Math.Abs), data.Where((x, i) => i % 2 == 1).Max(Math.Abs));
+    }
+
+    [Fact]
+    public void TheBassStaysOnItsOwnChannelAndTheLimiterHoldsALoudToneToItsTable()
+    {
+        using (var h = new Harness(false))
+        {
+            var effect = h.Get<bl_AudioEffect>("AudioPlayer");
+            h.Run("set Bass Slider value 1");
+            var left = Peaks(effect, 0.3f, 0, 60);
+            var right = Peaks(effect, 0, 0.3f, 60);
+            Assert.Equal(0, left.right, 3);
+            Assert.Equal(left.left, right.right, 3);
+            h.Run("set Bass Slider value 0");
+            Assert.InRange(Peaks(effect, 0.5f, 0.5f, 1000).left, 0.38f, 0.42f);
+            Assert.InRange(Peaks(effect, 0.99f, 0.99f, 1000).left, 0.48f, 0.54f);
+        }
+    }
+
     [Fact]
     public void TheEffectFadesInGraduallyAndItsLimiterHoldsFullScaleInput()
     {
