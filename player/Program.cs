@@ -93,9 +93,12 @@ public static class Program
         return scene.Find(path) ?? throw new ArgumentException("no object " + path);
     }
 
-    static Component Component(Scene scene, string path, string type)
+    /// <summary>The component of that type on the object, or the object itself for "GameObject".</summary>
+    static object Component(Scene scene, string path, string type)
     {
-        return Object(scene, path).GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type)
+        GameObject go = Object(scene, path);
+        if (type == "GameObject") return go;
+        return go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type)
             ?? throw new ArgumentException("no " + type + " on " + path);
     }
 
@@ -108,7 +111,7 @@ public static class Program
     }
 
     /// <summary>What a button or slider bound to the method does: the call, with its arguments.</summary>
-    static string Call(Component target, string method, string args)
+    static string Call(object target, string method, string args)
     {
         string[] a = args.Length == 0 ? new string[0] : args.Split(' ');
         MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == a.Length)
@@ -119,7 +122,7 @@ public static class Program
     }
 
     /// <summary>Typing into a field (which then ends its edit), moving a slider, or setting a public flag.</summary>
-    static string Set(Component target, string member, string value)
+    static string Set(object target, string member, string value)
     {
         PropertyInfo p = target.GetType().GetProperty(member);
         if (p != null) p.SetValue(target, Convert(value, p.PropertyType));

@@ -292,6 +292,7 @@ public static class SceneBuilder
         title.m_PlaySubMenu = playSubMenu;
         var album = Node(pv, "Album").AddComponent<AlbumRotate>();
         album.mAlbum = Node(album.transform, "Image", typeof(RawImage)).GetComponent<RawImage>();
+        album.mAlbum.color = new Color(1, 1, 1, 0.5f);
 
         // ---------- the sub menu of a row
         GameObject subObj = Node(c, "SubMenu");
@@ -341,8 +342,8 @@ public static class SceneBuilder
         fileFind.messageThema = Node(c, "ThemaMessage");
         fileFind.text_messageThema = Label(fileFind.messageThema.transform, "Text");
         fileFind.messageThema.SetActive(false);
-        fileFind.m_MusicFileInput = FindInput(c, "MusicFind");
-        fileFind.m_MusicPlaylistInput = FindInput(c, "PlayListFind");
+        fileFind.m_MusicFileInput = FindInput(c, "MusicFind", fileFind.MusicFileFindInputEnd);
+        fileFind.m_MusicPlaylistInput = FindInput(c, "PlayListFind", fileFind.MusicPlaylistFindInputEnd);
         fileFind.m_ReturnFromFind = Node(c, "ReturnFromFind");
         GameObject fileBox = Node(fileFind.transform, "FileBox");
         fileFind.fileListPanel = Node(fileBox.transform, "FilePanel");
@@ -412,10 +413,12 @@ public static class SceneBuilder
         return b;
     }
 
-    static GameObject FindInput(Transform parent, string name)
+    /// <summary>A search field whose end of edit runs the search.</summary>
+    static GameObject FindInput(Transform parent, string name, Action search)
     {
         GameObject input = Node(parent, name, typeof(InputField));
         input.transform.localScale = new Vector3(0, 1, 1);
+        input.GetComponent<InputField>().onEndEdit.AddListener(s => search());
         return input;
     }
 
@@ -433,16 +436,15 @@ public static class SceneBuilder
         return list;
     }
 
-    /// <summary>A slider with its "value" text and "Input" field, wired to the effect's handlers by name.</summary>
+    /// <summary>A slider with its "value" text, wired to the effect's handlers by name, and an "Input" field where the effect has a typed-input handler.</summary>
     static GameObject EffectSlider(Transform parent, string name, bl_AudioEffect effect, string onChange, string onInput)
     {
         GameObject go = Node(parent, name, typeof(Slider));
         Label(go.transform, "value");
-        InputField input = Node(go.transform, "Input", typeof(InputField)).GetComponent<InputField>();
         MethodInfo change = typeof(bl_AudioEffect).GetMethod(onChange);
         go.GetComponent<Slider>().onValueChanged.AddListener(v => change.Invoke(effect, new object[] { v }));
         MethodInfo typed = typeof(bl_AudioEffect).GetMethod(onInput);
-        if (typed != null) input.onEndEdit.AddListener(s => typed.Invoke(effect, null));
+        if (typed != null) Node(go.transform, "Input", typeof(InputField)).GetComponent<InputField>().onEndEdit.AddListener(s => typed.Invoke(effect, null));
         return go;
     }
 }

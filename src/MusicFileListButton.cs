@@ -97,8 +97,8 @@ public class MusicFileListButton : MonoBehaviour
         }
         else if (MF.ListAdd == "Up")
         {
-            // 폴더의 "../" 는 Directory 가 비어 있고, 카테고리의 "../" 는 카테고리 이름을 가진다
-            if (MF.Directory == string.Empty)
+            // 폴더 목록(모드 4)에서 연 목록의 "../" 는 상위 폴더로, 카테고리의 "../" 는 카테고리 목록으로
+            if (m_FileFind.GetSubCategoryModeSave() == 4)
             {
                 m_FileFind.FolderUpDirectory();
             }

@@ -31,6 +31,15 @@ public class JobTests
 
             h.Run("call MusicButtons BottomButton onButton3Click");
             Assert.True(h.Scene.Find("SearchYN").activeSelf);
+            h.Run("call SearchYN GameObject SetActive false");
+            Assert.False(h.Scene.Find("SearchYN").activeSelf);
+            Assert.Equal(4, h.Rows().Length);
+            h.Wav("Music/new.wav", 0.1f, "New", "A", "B", "C");
+            h.Run("call MusicButtons BottomButton onButton3Click");
+            h.Run("call FileFind FileFindAllMusic searchingAllMusicFiles");
+            h.Run("call SearchYN GameObject SetActive false");
+            h.Until(() => h.Rows().Length == 5);
+            Assert.False(h.Scene.Find("SearchYN").activeSelf);
         }
     }
 
@@ -81,11 +90,12 @@ public class JobTests
     {
         using (var h = new Harness())
         {
+            h.Wav("Music/plain.wav", 0.1f, "Plain", "", "Bob", "Rock");
             Scan(h);
             h.Run("call FileFind FileFindAllMusic ArtistMusicFileButton");
             Assert.Equal(new[] { "Ann", "Bob", "Mp3 Artist" }, h.Rows());
             h.Run("call FileFind FileFindAllMusic AlbumsMusicFileButton");
-            Assert.Equal(new[] { "Day", "Mp3 Album", "Night" }, h.Rows());
+            Assert.Equal(new[] { "", "Day", "Mp3 Album", "Night" }, h.Rows());
             RectTransform content = h.Get<RectTransform>("FileList/Content");
             content.localPosition = content.localPosition + new Vector3(0, 30, 0);
             float place = content.localPosition.y;
@@ -93,8 +103,13 @@ public class JobTests
             h.Step(0.2f);
             Assert.Equal(new[] { "Up Directory", "Blue", "Green" }, h.Rows());
             Click(h, "Up Directory");
-            Assert.Equal(new[] { "Day", "Mp3 Album", "Night" }, h.Rows());
+            Assert.Equal(new[] { "", "Day", "Mp3 Album", "Night" }, h.Rows());
             Assert.Equal(place, content.localPosition.y, 3);
+            Click(h, "");
+            h.Step(0.2f);
+            Assert.Equal(new[] { "Up Directory", "Plain" }, h.Rows());
+            Click(h, "Up Directory");
+            Assert.Equal(new[] { "", "Day", "Mp3 Album", "Night" }, h.Rows());
             h.Run("call FileFind FileFindAllMusic GenreMusicFileButton");
             Assert.Equal(new[] { "Jazz", "Rock" }, h.Rows());
         }
@@ -183,10 +198,8 @@ public class JobTests
         {
             Scan(h);
             h.Run("set MusicFind InputField text JAZZ");
-            h.Run("call FileFind FileFindAllMusic MusicFileFindInputEnd");
             Assert.Equal(new[] { "Blue", "Green", "Mp3 Song" }, h.Rows());
             h.Run("set MusicFind InputField text ann");
-            h.Run("call FileFind FileFindAllMusic MusicFileFindInputEnd");
             Assert.Equal(new[] { "Blue", "Red" }, h.Rows());
             h.Run("call FileFind FileFindAllMusic ReturnMusicFileView");
             Assert.Equal(4, h.Rows().Length);
@@ -194,7 +207,6 @@ public class JobTests
             h.Get<FileFindAllMusic>("FileFind").AddMusicFileInPlayList(h.Path_("Music/Jazz/blue.wav"), true);
             h.Get<FileFindAllMusic>("FileFind").AddMusicFileInPlayList(h.Path_("Music/Rock/red.wav"), true);
             h.Run("set PlayListFind InputField text rock");
-            h.Run("call FileFind FileFindAllMusic MusicPlaylistFindInputEnd");
             Assert.Equal(new[] { "red" }, h.Rows("PlayList"));
             h.Run("call FileFind FileFindAllMusic ReturnMusicFileView");
             Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
@@ -343,6 +355,8 @@ public class JobTests
             {
                 Assert.Equal("Wifi is off. Data Fees may apply. continue ? ", h.Text("WifiYN/Text"));
                 h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+                h.Run("call WifiYN GameObject SetActive false");
+                Assert.False(h.Scene.Find("WifiYN").activeSelf);
             }
             h.Until(() => h.Text("Title/Text") == "Birds");
 
