@@ -86,6 +86,11 @@ public static class Program
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             return "error: " + e.GetType().Name + ": " + e.Message;
         }
+        finally
+        {
+            // A command is handled within a frame, as the engine handles input; that frame then ends.
+            Engine.EndOfFrame();
+        }
     }
 
     static GameObject Object(Scene scene, string path)

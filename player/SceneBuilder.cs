@@ -67,6 +67,7 @@ public static class SceneBuilder
         Engine.AudioOutputPath = settings.AudioOut;
         AudioPlugin.StorageRoot = storage;
         AudioPlugin.CataloguePath = settings.Catalogue;
+        AudioPlugin.SleepTimeOver = Engine.StopSound;
 
         var scene = new Scene();
         GameObject canvas = scene.Canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));

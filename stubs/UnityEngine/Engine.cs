@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
         static List<GameObject> s_Destroyed = new List<GameObject>();
         static Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
+        static volatile bool s_StopSound;
         internal static int s_Frame;
 
         /// <summary>Where playing sound goes: a WAV file, or nowhere when null.</summary>
@@ -28,6 +29,7 @@ namespace UnityEngine
             AudioDevice.Close();
             Time.time = 0; Time.deltaTime = 0; s_Frame = 0;
             Input.s_Down = Input.s_Up = Input.s_PendingDown = Input.s_PendingUp = false;
+            s_StopSound = false;
             PlayerPrefs.s_Values = null;
         }
 
@@ -37,6 +39,8 @@ namespace UnityEngine
         public static void SetPointer(float x, float y) { Input.mousePosition = new Vector3(x, y, 0); }
         public static void Press(float x, float y) { SetPointer(x, y); Input.s_PendingDown = true; }
         public static void Release() { Input.s_PendingUp = true; }
+        /// <summary>The device stops all playing sound (the phone's sleep timer ran out); from any thread, in the next frame.</summary>
+        public static void StopSound() { s_StopSound = true; }
 
         /// <summary>One frame of deltaTime seconds: Start, Update, coroutines, sound, then destruction.</summary>
         public static void Step(float deltaTime)
@@ -61,14 +65,31 @@ namespace UnityEngine
                 if (!co.m_Done && Ready(co)) Advance(co);
             }
             s_Coroutines.RemoveAll(c => c.m_Done);
+            if (s_StopSound)
+            {
+                s_StopSound = false;
+                foreach (AudioSource s in AudioSource.s_Sources) s.Stop();
+            }
             AudioSource.Tick(deltaTime);
+            EndOfFrame();
+            Input.EndFrame();
+        }
+
+        /// <summary>The end of a frame, or of the frame in which the host ran a handler: what was destroyed leaves the scene.</summary>
+        public static void EndOfFrame()
+        {
             foreach (GameObject go in s_Destroyed)
             {
+                foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    b.StopAllCoroutines();
+                    b.m_Destroyed = true;
+                }
+                MarkDestroyed(go);
                 go.transform.Attach(null);
                 Forget(go);
             }
             s_Destroyed.Clear();
-            Input.EndFrame();
         }
 
         static void Forget(GameObject go)
@@ -112,13 +133,7 @@ namespace UnityEngine
 
         internal static void Destroy(GameObject go)
         {
-            foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                b.StopAllCoroutines();
-                b.m_Destroyed = true;
-            }
-            MarkDestroyed(go);
-            s_Destroyed.Add(go);
+            if (!s_Destroyed.Contains(go)) s_Destroyed.Add(go);
         }
 
         static void MarkDestroyed(GameObject go)

@@ -66,7 +66,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Marks the object destroyed now; it leaves the scene at the end of the frame.</summary>
+        /// <summary>The object is destroyed at the end of the frame; until then it stays as it is.</summary>
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Engine.Destroy(go);

@@ -21,6 +21,7 @@ public class JobTests
     {
         using (var h = new Harness())
         {
+            h.Wav("Android/data/other/private.wav", 0.1f, "Private", "A", "B", "C");
             Scan(h);
             Assert.Equal(new[] { "Blue", "Green", "Mp3 Song", "Red" }, h.Rows());
             string[] all = h.ReadList("MS3D_AllMusicList.MS3");
@@ -168,7 +169,8 @@ public class JobTests
             Assert.Equal(new[] { "blue.wav" }, h.Rows());
             Click(h, "blue.wav");
             Assert.Equal("☆", h.Text("SubMenu/Control/PivotFavorite/Favorite/Mark"));
-            h.Run("call SubMenu bl_SubMenu on_button_favorite");
+            Assert.Equal(string.Empty, h.Run("call SubMenu bl_SubMenu on_button_favorite"));
+            Assert.False(h.Scene.Find("SubMenu").activeSelf);
             Assert.Empty(h.Rows());
 
             h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 0");
@@ -181,6 +183,10 @@ public class JobTests
             File.WriteAllText(h.Settings.Catalogue, "[{\"id\":\"12\",\"title\":\"Fan\",\"license\":\"cc-by\",\"artwork_url\":\"\",\"genre\":\"Sleepy sound\",\"stream_url\":\"Music/Jazz/green.wav\"}]");
             h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 3");
             Assert.Equal(new[] { "Fan" }, h.Rows("RadioList"));
+            Click(h, "Fan", "RadioList");
+            Assert.Equal(string.Empty, h.Run("call SubMenu bl_SubMenu on_button_favorite"));
+            Assert.False(h.Scene.Find("SubMenu").activeSelf);
+            Assert.Empty(h.Rows("RadioList"));
 
             h.Start();
             h.Get<FileFindAllMusic>("FileFind").AddMusicFileInPlayList(h.Path_("Music/Rock/red.wav"), true);
@@ -384,12 +390,23 @@ public class JobTests
             Assert.False(h.Scene.Find("SleepTimeSelect").activeSelf);
             h.Step(1.1f);
             Assert.StartsWith("remained time : 0 h 9 m 5", h.Text("SleepTimeBox"));
+            h.Start();
+            h.Step(1.1f);
+            Assert.StartsWith("remained time : 0 h 9 m 5", h.Text("SleepTimeBox"));
             h.Run("call FileFind FileFindAllMusic SetSleepTimeButton 1");
             h.Run("call FileFind FileFindAllMusic SetSleepTimeButton -1");
             Assert.Equal("Sleep Time", h.Text("SleepTime"));
             Assert.Equal("0", h.Run("call Plugin MusicMgr_Android get_sleep_time"));
             h.Step(1.1f);
             Assert.Equal("remained time : ", h.Text("SleepTimeBox"));
+
+            h.Wav("Music/long.wav", 3, "Long", "A", "B", "C");
+            Scan(h);
+            Play(h, "Long");
+            h.Step(0.5f);
+            h.Run("call Plugin MusicMgr_Android set_sleep_time 0 0 true");
+            h.Until(() => !h.Get<AudioSource>("AudioPlayer").isPlaying);
+            Assert.InRange(Samples(h.Settings.AudioOut).Length, 44100, 44100 * 2);
         }
     }
 
