@@ -15,6 +15,7 @@ public class bl_AudioPlayer : MonoBehaviour
 
     private AudioSource m_Source;
     private bl_AudioEffect m_Effect;
+    private WWW m_WWW;
 
     void Start()
     {
@@ -37,9 +38,22 @@ public class bl_AudioPlayer : MonoBehaviour
 
     IEnumerator PlayMusic_Co(string url, string Name, string Num, bool isLocal)
     {
-        WWW www = new WWW(url);
-        yield return www;
-        AudioClip clip = www.GetAudioClip(false, false);
+        // 이전 곡의 다운로드(끝나지 않는 스트림일 수 있다)는 멈춘다
+        if (m_WWW != null) m_WWW.Dispose();
+        WWW www = m_WWW = new WWW(url);
+        AudioClip clip;
+        if (isLocal)
+        {
+            yield return www;
+            clip = www.GetAudioClip(false, false);
+        }
+        else
+        {
+            // 스트림 주소는 끝나지 않을 수 있으므로 스트림 클립으로 받아, 재생할 수 있게 되면 시작한다
+            clip = www.GetAudioClip(false, true);
+            while (!clip.isReadyToPlay && www.error == null) yield return null;
+            if (!clip.isReadyToPlay) clip = null;
+        }
         if (clip == null)
         {
             Debug.Log("Unity : Can't play " + url + " : " + www.error);

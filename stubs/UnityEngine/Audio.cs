@@ -1,11 +1,14 @@
-// Stand-in for the Unity engine: AudioClip, AudioSource, WWW (WAV read here, MP3 through NLayer), the
-// audio device (a WAV file named by Engine.AudioOutputPath, or nowhere) and AndroidJavaObject.
+// Stand-in for the Unity engine: AudioClip, AudioSource, WWW (WAV read here, MP3 through NLayer; a
+// streamed clip is decoded as the sound arrives), the audio device (a WAV file named by
+// Engine.AudioOutputPath, or nowhere) and AndroidJavaObject.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -13,9 +16,55 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         internal float[] m_Data;
+        /// <summary>A streamed clip's decoded sound that has arrived and is not yet played; null for a whole clip.</summary>
+        internal Queue<float> m_Arrived;
+        internal volatile bool m_Arriving;
         public int channels { get; internal set; }
         public int frequency { get; internal set; }
-        public int samples { get { return m_Data.Length / channels; } }
+
+        /// <summary>A whole clip is ready at once, a streamed one once its first sound has arrived.</summary>
+        public bool isReadyToPlay
+        {
+            get
+            {
+                if (m_Arrived == null) return true;
+                lock (m_Arrived) return m_Arrived.Count > 0;
+            }
+        }
+
+        internal void Arrive(float[] data, int count)
+        {
+            lock (m_Arrived)
+            {
+                for (int i = 0; i < count; i++) m_Arrived.Enqueue(data[i]);
+            }
+        }
+
+        /// <summary>The frames that can be played from frame on: the rest of a whole clip, or what has arrived of a stream.</summary>
+        internal int Available(int frame)
+        {
+            if (m_Arrived == null) return m_Data.Length / channels - frame;
+            lock (m_Arrived) return m_Arrived.Count / channels;
+        }
+
+        /// <summary>Copies up to frames frames from frame on into an interleaved stereo block; the number copied.</summary>
+        internal int Read(int frame, int frames, float[] block)
+        {
+            float[] data = m_Data;
+            int at = frame * channels;
+            frames = Math.Min(frames, Available(frame));
+            if (m_Arrived != null)
+            {
+                lock (m_Arrived) data = Enumerable.Range(0, frames * channels).Select(i => m_Arrived.Dequeue()).ToArray();
+                at = 0;
+            }
+            for (int i = 0; i < frames; i++)
+            {
+                block[2 * i] = data[at + i * channels];
+                block[2 * i + 1] = data[at + i * channels + (channels > 1 ? 1 : 0)];
+            }
+            return frames;
+        }
     }
 
     public class AudioSource : Behaviour
@@ -45,28 +94,31 @@ namespace UnityEngine
             {
                 if (!s.isPlaying || s.m_Destroyed || !s.isActiveAndEnabled) continue;
                 s.m_Due += deltaTime * s.clip.frequency;
-                while (s.isPlaying && s.m_Due >= BlockFrames) s.PlayBlock();
+                while (s.isPlaying && s.m_Due >= BlockFrames)
+                {
+                    // A stream that has not yet brought a whole block waits for it.
+                    if (s.clip.m_Arriving && s.clip.Available(s.m_Frame) < BlockFrames)
+                    {
+                        s.m_Due = 0;
+                        break;
+                    }
+                    s.PlayBlock();
+                }
             }
         }
 
         void PlayBlock()
         {
             m_Due -= BlockFrames;
-            int frames = Math.Min(BlockFrames, clip.samples - m_Frame);
             var block = new float[BlockFrames * 2];
-            for (int i = 0; i < frames; i++)
-            {
-                int at = (m_Frame + i) * clip.channels;
-                block[2 * i] = clip.m_Data[at];
-                block[2 * i + 1] = clip.m_Data[at + (clip.channels > 1 ? 1 : 0)];
-            }
+            int frames = clip.Read(m_Frame, BlockFrames, block);
             m_Frame += frames;
             foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
             {
                 if (Engine.FindMethod(b.GetType(), "OnAudioFilterRead") != null) Engine.Send(b, "OnAudioFilterRead", block, 2);
             }
             AudioDevice.Write(block, frames, clip.frequency);
-            if (m_Frame >= clip.samples) isPlaying = false;
+            if (!clip.m_Arriving && clip.Available(m_Frame) <= 0) isPlaying = false;
         }
     }
 
@@ -111,11 +163,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Loads a file path, a file:// or an http:// address in the background.</summary>
-    public class WWW
+    /// <summary>Loads a file path, a file:// or an http:// address in the background, in chunks as they arrive.</summary>
+    public class WWW : IDisposable
     {
         readonly Task m_Load;
-        byte[] m_Bytes;
+        readonly BlockingCollection<byte[]> m_Chunks = new BlockingCollection<byte[]>();
+        readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         public string error { get; private set; }
         public bool isDone { get { return m_Load.IsCompleted; } }
 
@@ -127,33 +180,132 @@ namespace UnityEngine
                 {
                     if (url.StartsWith("http://") || url.StartsWith("https://"))
                     {
-                        using (var http = new HttpClient()) m_Bytes = await http.GetByteArrayAsync(url);
+                        using (var http = new HttpClient())
+                        using (Stream s = await http.GetStreamAsync(url, m_Cancel.Token)) await Receive(s);
                     }
                     else
                     {
-                        m_Bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+                        using (Stream s = File.OpenRead(url.StartsWith("file://") ? new Uri(url).LocalPath : url)) await Receive(s);
                     }
                 }
                 catch (Exception e)
                 {
                     error = e.Message;
                 }
+                m_Chunks.CompleteAdding();
             });
         }
 
-        /// <summary>The decoded sound: WAV by its RIFF header, anything else as MP3; null when it is neither.</summary>
+        async Task Receive(Stream s)
+        {
+            var buffer = new byte[16384];
+            int n;
+            while ((n = await s.ReadAsync(buffer, 0, buffer.Length, m_Cancel.Token)) > 0) m_Chunks.Add(buffer[..n]);
+        }
+
+        /// <summary>Ends the download.</summary>
+        public void Dispose() { m_Cancel.Cancel(); }
+
+        /// <summary>
+        /// The decoded sound, WAV by its RIFF header and anything else as MP3: a whole clip once the download
+        /// is done (null when it is neither), or a streamed clip at once, decoded as the sound arrives.
+        /// </summary>
         public AudioClip GetAudioClip(bool threeD, bool stream)
         {
-            if (m_Bytes == null) return null;
+            if (stream) return Stream();
+            if (!isDone || error != null) return null;
             try
             {
-                return m_Bytes.Length > 12 && m_Bytes[0] == 'R' && m_Bytes[1] == 'I' ? ReadWav(m_Bytes) : ReadMp3(m_Bytes);
+                return Decode(m_Chunks.SelectMany(c => c).ToArray());
             }
             catch (Exception e)
             {
                 error = e.Message;
                 return null;
             }
+        }
+
+        static AudioClip Decode(byte[] b)
+        {
+            return b.Length > 12 && b[0] == 'R' && b[1] == 'I' ? ReadWav(b) : ReadMp3(b);
+        }
+
+        AudioClip Stream()
+        {
+            var clip = new AudioClip { m_Arrived = new Queue<float>(), m_Arriving = true };
+            Task.Run(() =>
+            {
+                try
+                {
+                    m_Chunks.TryTake(out byte[] first, Timeout.Infinite);
+                    var received = new ChunkStream(m_Chunks, first ?? new byte[0]);
+                    if (first != null && first.Length > 1 && first[0] == 'R' && first[1] == 'I')
+                    {
+                        // A WAV file is finite: it plays once it is all there.
+                        var all = new MemoryStream();
+                        received.CopyTo(all);
+                        AudioClip whole = ReadWav(all.ToArray());
+                        clip.channels = whole.channels;
+                        clip.frequency = whole.frequency;
+                        clip.Arrive(whole.m_Data, whole.m_Data.Length);
+                        return;
+                    }
+                    using (var mp3 = new NLayer.MpegFile(received))
+                    {
+                        clip.channels = mp3.Channels;
+                        clip.frequency = mp3.SampleRate;
+                        var buffer = new float[8192];
+                        int n;
+                        while ((n = mp3.ReadSamples(buffer, 0, buffer.Length)) > 0) clip.Arrive(buffer, n);
+                    }
+                    if (!clip.isReadyToPlay) error = "not an MP3";
+                }
+                catch (Exception e)
+                {
+                    error = e.Message;
+                }
+                finally
+                {
+                    clip.m_Arriving = false;
+                }
+            });
+            return clip;
+        }
+
+        /// <summary>Reads the download's chunks as they arrive; it ends where the download does.</summary>
+        sealed class ChunkStream : Stream
+        {
+            readonly BlockingCollection<byte[]> m_Chunks;
+            byte[] m_Current;
+            int m_Pos;
+            long m_Read;
+
+            public ChunkStream(BlockingCollection<byte[]> chunks, byte[] first) { m_Chunks = chunks; m_Current = first; }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                while (m_Pos == m_Current.Length)
+                {
+                    if (!m_Chunks.TryTake(out byte[] next, Timeout.Infinite)) return 0;
+                    m_Current = next;
+                    m_Pos = 0;
+                }
+                int n = Math.Min(count, m_Current.Length - m_Pos);
+                Array.Copy(m_Current, m_Pos, buffer, offset, n);
+                m_Pos += n;
+                m_Read += n;
+                return n;
+            }
+
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return false; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position { get { return m_Read; } set { throw new NotSupportedException(); } }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
         }
 
         static AudioClip ReadWav(byte[] b)

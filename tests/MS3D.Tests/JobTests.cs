@@ -1,6 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -366,16 +371,56 @@ public class JobTests
             }
             h.Until(() => h.Text("Title/Text") == "Birds");
 
-            File.WriteAllLines(h.Data("MS3D_AllRadioList.MS3"), new[] { "MS3D All Radio List", "Ver 1.0.1", "Local FM", h.Path_("Music/Rock/red.wav"), "Pop", "me", "eng" }, System.Text.Encoding.Unicode);
+            var station = Station();
+            File.WriteAllLines(h.Data("MS3D_AllRadioList.MS3"), new[] { "MS3D All Radio List", "Ver 1.0.1", "Local FM", h.Path_("Music/Rock/red.wav"), "Pop", "me", "eng",
+                "Loop FM", station.url, "Pop", "me", "eng" }, System.Text.Encoding.Unicode);
             h.Run("call FileFind FileFindAllMusic AllRadioListPreSearch");
             h.Run("call FileFind FileFindAllMusic BasicRadioListAdd");
             h.Run("call FileFind FileFindAllMusic AllRadioListPreSearch");
-            Assert.Equal(new[] { "Local FM", "M4U Cast", "Ballade Top20", "Dance Top20", "181.fm 90s Country" }, h.Rows("RadioList"));
+            Assert.Equal(new[] { "Local FM", "Loop FM", "M4U Cast", "Ballade Top20", "Dance Top20", "181.fm 90s Country" }, h.Rows("RadioList"));
             Click(h, "Local FM", "RadioList");
             h.Run("call SubMenu bl_SubMenu on_button_play");
             h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
             h.Until(() => h.Text("Title/Text") == "Local FM");
+
+            Click(h, "Loop FM", "RadioList");
+            var clock = Stopwatch.StartNew();
+            h.Run("call SubMenu bl_SubMenu on_button_play");
+            h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+            h.Until(() => h.Text("Title/Text") == "Loop FM");
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5);
+            Assert.True(h.Get<AudioSource>("AudioPlayer").isPlaying);
+            station.stop.Cancel();
         }
+    }
+
+    /// <summary>An endless MP3 station on loopback: the tone again and again, about in real time, until stopped or for 20 s.</summary>
+    static (string url, CancellationTokenSource stop) Station()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var stop = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+        byte[] tone = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "tone.mp3"));
+        Task.Run(async () =>
+        {
+            try
+            {
+                using (TcpClient client = await listener.AcceptTcpClientAsync(stop.Token))
+                using (NetworkStream s = client.GetStream())
+                {
+                    await s.ReadAsync(new byte[4096], stop.Token);
+                    await s.WriteAsync(System.Text.Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: audio/mpeg\r\n\r\n"), stop.Token);
+                    while (true)
+                    {
+                        await s.WriteAsync(tone, stop.Token);
+                        await Task.Delay(500, stop.Token);
+                    }
+                }
+            }
+            catch (Exception) { }
+            finally { listener.Stop(); }
+        });
+        return ("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/", stop);
     }
 
     [Fact]
