@@ -394,6 +394,34 @@ public class JobTests
         }
     }
 
+    [Fact]
+    public void WithoutANetworkAStreamAsksFirstAndTheAdExtensionSaysNoInternet()
+    {
+        using (var h = new Harness())
+        {
+            // The player itself, with no network at all: a network namespace of its own.
+            var start = new ProcessStartInfo("unshare", "-rn dotnet " + Path.Combine(AppContext.BaseDirectory, "player.dll"))
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            };
+            start.Environment["MS3D_STORAGE"] = h.Storage;
+            start.Environment["MS3D_CATALOGUE"] = h.Settings.Catalogue;
+            System.Diagnostics.Process player;
+            try { player = System.Diagnostics.Process.Start(start); } catch (System.ComponentModel.Win32Exception) { return; }
+            player.StandardInput.Write(string.Join("\n", "call FileFind FileFindAllMusic AllSoundCloudSearch 0", "wait 1",
+                "call RadioList/Content/item_0 MusicFileListButton onButtonClick", "call SubMenu bl_SubMenu on_button_play", "show WifiYN",
+                "call SubMenu bl_SubMenu on_net_streamming_play true", "call WifiYN GameObject SetActive false", "show WifiYN", "wait 1", "show Title",
+                "call Admob AdMobMoney Update_DateTimeForStopAd", "show AdMessage", "quit") + "\n");
+            player.StandardInput.Close();
+            player.StandardError.ReadToEndAsync();
+            string output = player.StandardOutput.ReadToEnd();
+            player.WaitForExit();
+            if (player.ExitCode != 0 && output.Length == 0) return;
+            Assert.Equal(new[] { "WifiYN/Text: Wifi is off. Data Fees may apply. continue ? ", "Title/Text: Rain", "AdMessage/Text: After internet connection, rerun app." },
+                output.Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        }
+    }
+
     /// <summary>An endless MP3 station on loopback: the tone again and again, about in real time, until stopped or for 20 s.</summary>
     static (string url, CancellationTokenSource stop) Station()
     {
