@@ -216,18 +216,14 @@ namespace UnityEngine
             if (!isDone || error != null) return null;
             try
             {
-                return Decode(m_Chunks.SelectMany(c => c).ToArray());
+                byte[] b = m_Chunks.SelectMany(c => c).ToArray();
+                return b.Length > 12 && b[0] == 'R' && b[1] == 'I' ? ReadWav(b) : ReadMp3(b);
             }
             catch (Exception e)
             {
                 error = e.Message;
                 return null;
             }
-        }
-
-        static AudioClip Decode(byte[] b)
-        {
-            return b.Length > 12 && b[0] == 'R' && b[1] == 'I' ? ReadWav(b) : ReadMp3(b);
         }
 
         AudioClip Stream()
