@@ -74,6 +74,9 @@ namespace UnityEngine
         public AudioClip clip;
         int m_Frame;
         double m_Due;
+        /// <summary>Stereo frames read from the clip and not yet passed, and the play position among them.</summary>
+        float[] m_Read = new float[0];
+        double m_At;
 
         public bool isPlaying { get; private set; }
 
@@ -81,6 +84,8 @@ namespace UnityEngine
         {
             m_Frame = 0;
             m_Due = 0;
+            m_Read = new float[0];
+            m_At = 0;
             isPlaying = clip != null;
             if (!s_Sources.Contains(this)) s_Sources.Add(this);
         }
@@ -93,11 +98,11 @@ namespace UnityEngine
             foreach (AudioSource s in s_Sources.ToList())
             {
                 if (!s.isPlaying || s.m_Destroyed || !s.isActiveAndEnabled) continue;
-                s.m_Due += deltaTime * s.clip.frequency;
+                s.m_Due += deltaTime * AudioDevice.Rate;
                 while (s.isPlaying && s.m_Due >= BlockFrames)
                 {
                     // A stream that has not yet brought a whole block waits for it.
-                    if (s.clip.m_Arriving && s.clip.Available(s.m_Frame) < BlockFrames)
+                    if (s.clip.m_Arriving && s.clip.Available(s.m_Frame) < s.Needed())
                     {
                         s.m_Due = 0;
                         break;
@@ -107,24 +112,44 @@ namespace UnityEngine
             }
         }
 
+        double Step { get { return (double)clip.frequency / AudioDevice.Rate; } }
+
+        /// <summary>The clip's frames still to read for the next block's last frame and the one after it.</summary>
+        int Needed() { return Math.Max(0, (int)(m_At + (BlockFrames - 1) * Step) + 2 - m_Read.Length / 2); }
+
+        /// <summary>Steps through the clip at the ratio of its rate to the output's, between frames in a straight line.</summary>
         void PlayBlock()
         {
             m_Due -= BlockFrames;
+            var more = new float[Needed() * 2];
+            int got = clip.Read(m_Frame, more.Length / 2, more);
+            m_Frame += got;
+            m_Read = m_Read.Concat(more.Take(got * 2)).ToArray();
+            int have = m_Read.Length / 2, frames = 0;
             var block = new float[BlockFrames * 2];
-            int frames = clip.Read(m_Frame, BlockFrames, block);
-            m_Frame += frames;
+            for (; frames < BlockFrames && (int)m_At < have; frames++, m_At += Step)
+            {
+                int j = (int)m_At, k = Math.Min(j + 1, have - 1);
+                float f = (float)(m_At - j);
+                block[2 * frames] = m_Read[2 * j] + (m_Read[2 * k] - m_Read[2 * j]) * f;
+                block[2 * frames + 1] = m_Read[2 * j + 1] + (m_Read[2 * k + 1] - m_Read[2 * j + 1]) * f;
+            }
+            int passed = Math.Min((int)m_At, have);
+            m_Read = m_Read[(2 * passed)..];
+            m_At -= passed;
             foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
             {
                 if (Engine.FindMethod(b.GetType(), "OnAudioFilterRead") != null) Engine.Send(b, "OnAudioFilterRead", block, 2);
             }
-            AudioDevice.Write(block, frames, clip.frequency);
-            if (!clip.m_Arriving && clip.Available(m_Frame) <= 0) isPlaying = false;
+            AudioDevice.Write(block, frames);
+            if (!clip.m_Arriving && clip.Available(m_Frame) <= 0 && m_Read.Length == 0) isPlaying = false;
         }
     }
 
-    /// <summary>The sound card: 16-bit stereo WAV written to Engine.AudioOutputPath.</summary>
+    /// <summary>The sound card: 16-bit stereo WAV at 44100 Hz written to Engine.AudioOutputPath.</summary>
     static class AudioDevice
     {
+        internal const int Rate = 44100;
         static FileStream s_File;
         static string s_Path;
 
@@ -134,7 +159,7 @@ namespace UnityEngine
             s_File = null;
         }
 
-        internal static void Write(float[] block, int frames, int rate)
+        internal static void Write(float[] block, int frames)
         {
             if (Engine.AudioOutputPath == null) return;
             if (s_File == null || s_Path != Engine.AudioOutputPath)
@@ -144,7 +169,7 @@ namespace UnityEngine
                 s_File = new FileStream(s_Path, FileMode.Create, FileAccess.ReadWrite);
                 var w = new BinaryWriter(s_File);
                 w.Write("RIFF".ToCharArray()); w.Write(36); w.Write("WAVEfmt ".ToCharArray());
-                w.Write(16); w.Write((short)1); w.Write((short)2); w.Write(rate); w.Write(rate * 4); w.Write((short)4); w.Write((short)16);
+                w.Write(16); w.Write((short)1); w.Write((short)2); w.Write(Rate); w.Write(Rate * 4); w.Write((short)4); w.Write((short)16);
                 w.Write("data".ToCharArray()); w.Write(0);
             }
             var bytes = new byte[frames * 4];
@@ -254,11 +279,12 @@ namespace UnityEngine
                         int n;
                         while ((n = mp3.ReadSamples(buffer, 0, buffer.Length)) > 0) clip.Arrive(buffer, n);
                     }
-                    if (!clip.isReadyToPlay) error = "not an MP3";
+                    if (!clip.isReadyToPlay) error = error ?? "not an MP3";
                 }
                 catch (Exception e)
                 {
-                    error = e.Message;
+                    // The download's own error, when there is one, says why.
+                    error = error ?? e.Message;
                 }
                 finally
                 {
