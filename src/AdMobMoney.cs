@@ -114,7 +114,9 @@ public class AdMobMoney : MonoBehaviour
                 {
                     interstitial.LoadAd(request);
                     s_time = Time.time;
-                    StartCoroutine(adI());
+                    // One poll at a time, however often a load is asked for.
+                    StopCoroutine("adI");
+                    StartCoroutine("adI");
                 }
             }
             // The counter also rises after the reset to 0, so the next cycle starts at 1.

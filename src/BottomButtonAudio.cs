@@ -183,9 +183,7 @@ public class BottomButtonAudio : MonoBehaviour
         if (button4 != null)
         {
             button4.SetActive(true);
-            // This label is always Korean, unlike the other modes, which switch by system
-            // language.
-            button4.transform.FindChild("Text").GetComponent<Text>().text = "취소";
+            button4.transform.FindChild("Text").GetComponent<Text>().text = Application.systemLanguage == SystemLanguage.Korean ? "취소" : "Cancel";
         }
     }
 

@@ -298,7 +298,18 @@ public class FileFindAllMusic : MonoBehaviour
                 }
                 else
                 {
-                    showFiles(dir_list[0]);
+                    // A folder the app may not read is taken off the queue, and the working
+                    // directory that showFiles may have changed is put back.
+                    string path0 = Directory.GetCurrentDirectory();
+                    try
+                    {
+                        showFiles(dir_list[0]);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        Directory.SetCurrentDirectory(path0);
+                        dir_list.RemoveAt(0);
+                    }
                 }
                 firstEnter = false;
             }
@@ -1558,12 +1569,6 @@ public class FileFindAllMusic : MonoBehaviour
         if (status == 0 || status == 3)
         {
 
-            // Both list files are opened before the native search starts, because every result is
-            // written as it is read back.
-            AllMusicFileListOpen();
-            MusicDirListOpen();
-            music_dir_list.Clear();
-
             messageObject.SetActive(true);
             Debug.Log("DAF --> AFF 01 ");
 
@@ -1621,11 +1626,17 @@ public class FileFindAllMusic : MonoBehaviour
 
             messageObject.SetActive(false);
 
-            // A failed search leaves the opened list files without a closing step here.
+            // A failed search leaves the saved lists as they were.
             if (status == -1)
             {
                 yield break;
             }
+
+            // Both list files are opened once the search has succeeded, because every result is
+            // written as it is read back.
+            AllMusicFileListOpen();
+            MusicDirListOpen();
+            music_dir_list.Clear();
 
             int size = m_plugInAudio.get_AF_size();
             Debug.Log("DAF --> AFF 03 " + size);
@@ -1710,11 +1721,12 @@ public class FileFindAllMusic : MonoBehaviour
                 // music_dir_list 갱신
                 for (int j = 0; j < music_dir_list.Count;)
                 {
-                    // Directories are merged by plain string containment, so nested paths collapse
-                    // to the shorter one. For example, with "/sdcard/Music/A" already listed, a
-                    // new "/sdcard/Music" removes it and is added itself. The index only advances
-                    // when nothing was removed at j.
-                    if (dirCur.Contains(music_dir_list[j]) || music_dir_list[j].Contains(dirCur))
+                    // Directories are merged by containment of whole path parts, so nested paths
+                    // collapse to the shorter one. For example, with "/sdcard/Music/A" already
+                    // listed, a new "/sdcard/Music" removes it and is added itself, while
+                    // "/sdcard/Music/AB" is a folder of its own. The index only advances when
+                    // nothing was removed at j.
+                    if ((dirCur + SLASH).Contains(music_dir_list[j] + SLASH) || (music_dir_list[j] + SLASH).Contains(dirCur + SLASH))
                     {
                         if (music_dir_list[j].Length > dirCur.Length)
                         {
@@ -1858,12 +1870,17 @@ public class FileFindAllMusic : MonoBehaviour
             m_VerticalSView.testList.Add(p);
             exist_mp3 = true;
 
-            m_AllMusicFilewriter.WriteLine(p.Directory);
-            m_AllMusicFilewriter.WriteLine(title);
-            m_AllMusicFilewriter.WriteLine(album);
-            m_AllMusicFilewriter.WriteLine(artist);
-            m_AllMusicFilewriter.WriteLine(genre);
-            m_AllMusicFilewriter.WriteLine(duration);
+            // Only a running folder scan has the music list open to write into; the file box
+            // lists a folder without it.
+            if (SearchingStart)
+            {
+                m_AllMusicFilewriter.WriteLine(p.Directory);
+                m_AllMusicFilewriter.WriteLine(title);
+                m_AllMusicFilewriter.WriteLine(album);
+                m_AllMusicFilewriter.WriteLine(artist);
+                m_AllMusicFilewriter.WriteLine(genre);
+                m_AllMusicFilewriter.WriteLine(duration);
+            }
 
         }
 
@@ -1876,7 +1893,7 @@ public class FileFindAllMusic : MonoBehaviour
             {
                 // Same nesting test as the plugin search, but here a longer existing entry is
                 // replaced by the parent of the current directory instead of being removed.
-                if (dirCur.Contains(music_dir_list[k]) || music_dir_list[k].Contains(dirCur))
+                if ((dirCur + SLASH).Contains(music_dir_list[k] + SLASH) || (music_dir_list[k] + SLASH).Contains(dirCur + SLASH))
                 {
                     if (music_dir_list[k].Length > dirCur.Length)
                     {
@@ -3300,10 +3317,22 @@ public class FileFindAllMusic : MonoBehaviour
     public delegate void Del2(string s);
 
     /// <summary>
-    /// This only clears the flag. The list files opened at the start of the scan remain open.
+    /// Ends a running folder scan: the list files opened at its start are written out with what
+    /// it found so far and closed, and the next scan starts afresh.
     /// </summary>
     public void searchingCancel()
     {
+        if (SearchingStart && !firstEnter)
+        {
+            AllMusicFileListClose();
+            for (int i = 0; i < music_dir_list.Count; i++)
+            {
+                m_MusicDirwriter.WriteLine(music_dir_list[i]);
+            }
+            MusicDirListClose();
+        }
         SearchingStart = false;
+        firstEnter = true;
+        dir_list.Clear();
     }
 }

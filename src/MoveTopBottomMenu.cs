@@ -103,6 +103,7 @@ public class MoveTopBottomMenu : MonoBehaviour, IDragHandler, IBeginDragHandler,
     public void OnEndDrag(PointerEventData eventData)
     {
         Debug.Log(">>> enddrag");
+        isDrag = false;
         var newPos = TopContent.anchoredPosition;
 
         // All three slides share this start time, so they finish together after ScrollSpeed

@@ -220,9 +220,15 @@ public class VerticalScrollViewPlayList : MonoBehaviour
         // 컨텐츠 하위에 showCount 만큼 오브젝트 생성
         // 재사용을 위함.
 
-        // objectPool.Count does not match the # of items.
-        if (objectPool.Count == 0 || objectPool.Count < showCount)
+        // objectPool.Count does not match the # of items: a pool built for another view height is
+        // replaced whole, so it keeps the length of itemIndex.
+        if (objectPool.Count != showCount)
         {
+            for (int i = 0; i < objectPool.Count; i++)
+            {
+                Destroy(objectPool[i].gameObject);
+            }
+            objectPool.Clear();
             for (int i = 0; i < showCount; i++)
             {
                 GameObject obj = Instantiate(itemPrefab);
@@ -434,9 +440,12 @@ public class VerticalScrollViewPlayList : MonoBehaviour
 
     public void Init_VerticalScrollView()
     {
-        // Clears the list and the rows. Update does nothing until init builds rows again.
+        // Clears the list and the rows, and ends a search with the list backed up before it. Update
+        // does nothing until init builds rows again.
         itemIndex.Clear();
         testList.Clear();
+        backupList.Clear();
+        isFindMode = false;
 
         for (int i = 0; i < objectPool.Count; i++)
         {

@@ -522,12 +522,13 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Typed input is accepted only within 0-1, the range of the 3D level sliders. Any other number
-	/// puts the slider's own value back into the text.
+	/// Typed input is accepted only within 0-1, the range of the 3D level sliders. Any other number,
+	/// or text that is no number, puts the slider's own value back into the text.
 	/// </summary>
 	public void onInputChangeBass_gain () {
 		string tt = Slider_Bass.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			// Setting the slider can already trigger onChangeBass_gain through its value-changed
@@ -645,7 +646,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeSpatial_gain () {
 		string tt = Slider_Spatial.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			SetSliderValue(Slider_Spatial, value);
@@ -677,7 +679,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeSoftM_gain () {
 		string tt = Slider_SoftM.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			SetSliderValue(Slider_SoftM, value);
@@ -708,7 +711,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeSoftR_gain () {
 		string tt = Slider_SoftR.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			SetSliderValue(Slider_SoftR, value);
@@ -739,7 +743,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeDream_gain () {
 		string tt = Slider_Dream.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			SetSliderValue(Slider_Dream, value);
@@ -774,7 +779,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeAmp_gain () {
 		string tt = Slider_Amp.transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 		if( value >= 0.0F && value <= 1.0F )
 		{
 			SetSliderValue(Slider_Amp, value);
@@ -807,7 +813,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	/// </summary>
 	public void onInputChangeEQ00_Again () {
 		string tt = Slider_EQAg[0].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -836,7 +843,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ01_Again () {
 		string tt = Slider_EQAg[1].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -865,7 +873,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ02_Again () {
 		string tt = Slider_EQAg[2].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -894,7 +903,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ03_Again () {
 		string tt = Slider_EQAg[3].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -922,7 +932,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ04_Again () {
 		string tt = Slider_EQAg[4].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -951,7 +962,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ05_Again () {
 		string tt = Slider_EQAg[5].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -979,7 +991,8 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void onInputChangeEQ06_Again () {
 		string tt = Slider_EQAg[6].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1006,7 +1019,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeEQ07_Again () {
 		string tt = Slider_EQAg[7].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1032,7 +1046,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeEQ08_Again () {
 		string tt = Slider_EQAg[8].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1058,7 +1073,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeEQ09_Again () {
 		string tt = Slider_EQAg[9].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1084,7 +1100,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeEQ10_Again () {
 		string tt = Slider_EQAg[10].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1110,7 +1127,8 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 	public void onInputChangeEQ11_Again () {
 		string tt = Slider_EQAg[11].transform.Find(string.Format("Input")).GetComponent<InputField>().text;
-		float value = float.Parse( tt );
+		float value;
+		if( !float.TryParse( tt, out value ) ) { value = float.NaN; }
 
 		if( value >= -12.0F && value <= 12.0F )
 		{
@@ -1155,29 +1173,28 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 
 	public void initialize_Refector_gain () {
-		// Writes to m_testAudio on every platform, so this needs the fallback to exist even on
-		// Android.
-		RefGainAllSet(effectMode, P_allpass2_feedback);
-
+		// The fallback exists only off Android, as in initialize_BassMixer.
 		if (Application.platform == RuntimePlatform.Android) {
 			m_plugInAudio.musicSoul3D_initialize_Reflector_gain ();
-		} 
+		} else {
+			RefGainAllSet(effectMode, P_allpass2_feedback);
+		}
 	}
 
 	public void initialize_Refector_time () {
-		RefDelayAllSet(effectMode, 0, P_allpD);
-
 		if (Application.platform == RuntimePlatform.Android) {
 			m_plugInAudio.musicSoul3D_initialize_Reflector_time ();
-		} 
+		} else {
+			RefDelayAllSet(effectMode, 0, P_allpD);
+		}
 	}
 
 	public void initialize_Refector_Again () {
-		RefAGainAllSet(effectMode, P_allAg);
-
 		if (Application.platform == RuntimePlatform.Android) {
 			m_plugInAudio.musicSoul3D_initialize_Reflector_Again ();
-		} 
+		} else {
+			RefAGainAllSet(effectMode, P_allAg);
+		}
 	}
 
 	public void SoulMateEffectSetereo (float[] data, bool mode)

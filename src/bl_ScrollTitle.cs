@@ -244,14 +244,15 @@ public class bl_ScrollTitle : MonoBehaviour {
     }
 
     /// <summary>
-    /// Animates the y-scale of scale_rect toward TScale. Each step lerps from the current scale
-    /// rather than the start scale, so movement eases out, and it reschedules itself every 0.05 s
-    /// as a new coroutine. StopAllCoroutines therefore ends the whole chain.
+    /// Animates the y-scale of the 3D or EQ panel toward TScale. Each step lerps from the current
+    /// scale rather than the start scale, so movement eases out, and it reschedules itself every
+    /// 0.05 s as a new coroutine. StopAllCoroutines therefore ends the whole chain.
     /// </summary>
     IEnumerator ScaleMove (Vector3 TScale, int mode) {
-        // scale_rect is a single shared field. Starting 3D and EQ animations together points both
-        // chains at whichever rect was assigned last.
-        Vector3 p = scale_rect.localScale;
+        // Modes 0 and 1 scale the 3D panel and modes 2 and 3 the EQ panel, so the two chains can
+        // run together.
+        RectTransform rect = (mode < 2 ? Lock3D_Obj : LockEQ_Obj).transform.GetComponent<RectTransform> ();
+        Vector3 p = rect.localScale;
         float timeSinceStarted = Time.time - _timeStartedLerping;
         // Duration in seconds is ScrollSpeed / 20. For example, a ScrollSpeed of 100 gives 5 s,
         // and after 2.5 s percentageComplete is 0.5.
@@ -267,11 +268,11 @@ public class bl_ScrollTitle : MonoBehaviour {
         }
 
         if (percentageComplete < 1.0f) {
-            scale_rect.localScale = p;
+            rect.localScale = p;
             yield return new WaitForSeconds (0.05f);
             StartCoroutine (ScaleMove (TScale, mode));
         } else {
-            scale_rect.localScale = TScale;
+            rect.localScale = TScale;
             yield return true;
         }
     }
@@ -415,14 +416,14 @@ public class bl_ScrollTitle : MonoBehaviour {
         StopAllCoroutines ();
         _timeStartedLerpingMain = Time.time;
         showSetFlag = true;
-        StartCoroutine (ControlSetBoxMovePointLerp (FPosition));
+        StartCoroutine ("ControlSetBoxMovePointLerp", FPosition);
     }
 
     public void DisableControlSetBox () {
-        StopAllCoroutines ();
+        StopCoroutine ("ControlSetBoxMovePointLerp");
         _timeStartedLerpingMain = Time.time;
         showSetFlag = false;
-        StartCoroutine (ControlSetBoxMovePointLerp (EPosition));
+        StartCoroutine ("ControlSetBoxMovePointLerp", EPosition);
     }
 
     IEnumerator ControlSetBoxMovePointLerp (Vector2 TPos) {
@@ -433,7 +434,7 @@ public class bl_ScrollTitle : MonoBehaviour {
         if (percentageComplete < 1.0f) {
             ControlSetBox.GetComponent<RectTransform> ().anchoredPosition = p;
             yield return new WaitForSeconds (0.05f);
-            StartCoroutine (ControlSetBoxMovePointLerp (TPos));
+            StartCoroutine ("ControlSetBoxMovePointLerp", TPos);
         } else {
             ControlSetBox.GetComponent<RectTransform> ().anchoredPosition = TPos;
             yield return true;

@@ -741,7 +741,7 @@ private void ScompressorBlkAdd(float[] In, float[] Out, float scale, int numSamp
         if (sum < 0.0f) sum = 0.0f;
         // Average absolute value over the last bufsize samples.
         tmpa = sum/bufsize;
-        if (tmpa > envelop) {tmpb = releaseD;} else {tmpb = releaseD;}
+        if (tmpa > envelop) {tmpb = attackD;} else {tmpb = releaseD;}
         envelop = (1.0f-tmpb)*tmpa + tmpb*envelop;
         if (envelop < 50.0f) {
             envelop = 50.0f;

@@ -212,11 +212,8 @@ public class bl_SubMenu : MonoBehaviour {
 		}else{
 			text1_favorite.text="★";
 		}
-		// In mode 2 the playlist flag keeps its value from the previous opening.
-		if (m_menuMode != 2)
-		{
-			Playlist_addOrdel = ContainsInPlaylist(path);
-		}
+		// A mode 2 track (the sound service's) is never in the play list.
+		Playlist_addOrdel = m_menuMode != 2 && ContainsInPlaylist(path);
 		if (Playlist_addOrdel)
 		{
 			text1_playlist.text = "≪";

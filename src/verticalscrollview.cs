@@ -207,7 +207,12 @@ public class VerticalScrollView : MonoBehaviour {
 		}
 	
 // オブジェクトの作成		
-		if (objectPool.Count == 0) {
+		// A pool built for another view height is replaced whole, so it keeps the length of itemIndex.
+		if (objectPool.Count != showCount) {
+			for( int i = 0;i < objectPool.Count; i++) {
+				Destroy(objectPool[i].gameObject);
+			}
+			objectPool.Clear ();
 		
 			for (int i = 0; i < showCount; i++) {
 				GameObject obj = UnityEngine.Object.Instantiate (itemPrefab);
@@ -400,6 +405,8 @@ public class VerticalScrollView : MonoBehaviour {
 			_item.transform.FindChild ("Mask").GetComponent<Mask> ().enabled = false;
 			_item.transform.FindChild ("Mask").GetComponent<Image> ().enabled = false;
 		}
+		// The row's old picture is freed before the row shows another entry.
+		Destroy (_item.transform.FindChild ("Mask").FindChild ("ImgIcon").GetComponent<RawImage> ().texture);
 		_item.transform.FindChild ("Mask").FindChild ("ImgIcon").GetComponent<RawImage> ().texture = null;
 		_item.transform.FindChild ("Mask").FindChild ("ImgIcon").GetComponent<RawImage> ().color = new Color (0.0f,0.0f,0.0f,0.1f);
 		// Spare rows past the end of the data keep only the cleared icon and none of the text.
@@ -531,7 +538,9 @@ public class VerticalScrollView : MonoBehaviour {
 	}
 
 	public void MakeMusicFileList(int sortMode, bool thema) {
+		// A new list ends a search, and the list backed up before it is dropped.
 		isFindMode = false;
+		backupList.Clear();
 		string listkey = "list_sort";
 		int list_sort = 0;
 		if (PlayerPrefs.HasKey(listkey)) {
@@ -705,10 +714,11 @@ public class VerticalScrollView : MonoBehaviour {
 								yield return new WaitForSeconds (0.01f); 
 							}
 							string I2path = item.transform.FindChild ("DirImage").GetComponent<Text> ().text;
-							// DirImage is blanked by SetItem whenever a row is refilled. If it no
-							// longer matches the value read before the wait, the row was recycled
-							// while waiting and the decode is not started.
-							if ( Ipath == I2path ) {
+							// DirImage is blanked by SetItem whenever a row is refilled, and
+							// Directory then names the new entry. If either no longer matches the
+							// value read before the wait, the row was recycled while waiting and
+							// the decode is not started.
+							if ( Ipath == I2path && path == item.transform.FindChild ("Directory").GetComponent<Text> ().text ) {
 								UnityEngine.Debug.Log ( "GPS --> : " + is_artwork_url.ToString() + ":" + path );
 								m_plugInAudio.TextureDecodingStart ( 1, path, 4, is_artwork_url);
 								while( !m_plugInAudio.isReady_TD() ) { 
@@ -717,7 +727,7 @@ public class VerticalScrollView : MonoBehaviour {
 								string I3path = item.transform.FindChild ("DirImage").GetComponent<Text> ().text;
 								// The same check after decoding: a row recycled during the decode
 								// does not receive the texture.
-								if ( Ipath == I3path ) {
+								if ( Ipath == I3path && path == item.transform.FindChild ("Directory").GetComponent<Text> ().text ) {
 									int texPtr = m_plugInAudio.getTextureID_TD();
 									UnityEngine.Debug.Log( "GPS --> Album : tex ptr : " + texPtr.ToString());
 									
@@ -764,10 +774,14 @@ public class VerticalScrollView : MonoBehaviour {
 									// Writing the path into DirImage marks the row as done, so the
 									// Ipath != path test skips it on later passes until SetItem
 									// clears it.
-									if ( Ipath == I4path ) {
+									if ( Ipath == I4path && path == item.transform.FindChild ("Directory").GetComponent<Text> ().text ) {
 										item.transform.FindChild ("DirImage").GetComponent<Text> ().text = path;
 									}
 								}
+							}
+							// A texture that no row took is freed.
+							if ( tex.texture != tex2 ) {
+								Destroy (tex2);
 							}
 							m_plugInAudio.setStateReady_TD();
 						}

@@ -259,6 +259,12 @@ namespace UnityEngine
             return BeginCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
         }
 
+        /// <summary>The same, handing the method one argument.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            return BeginCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, new[] { value }), methodName);
+        }
+
         Coroutine BeginCoroutine(IEnumerator routine, string methodName)
         {
             if (!gameObject.activeInHierarchy)

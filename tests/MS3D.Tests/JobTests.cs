@@ -74,7 +74,46 @@ public class JobTests
             Assert.Equal(new[] { "Jazz", "Jazz", "Rock", "Rock" }, paths.Skip(2).Select(p => Path.GetFileName(Path.GetDirectoryName(p))));
             Assert.Equal(6, h.Rows().Length);
             Assert.Equal(new[] { h.Storage }, h.ReadList("MS3D_MusicDirList.MS3").Skip(2));
+
+            // A cancelled scan closes its lists with the root's two files; the next one starts afresh,
+            // here in a taller list view.
+            h.Run("set FileFind FileFindAllMusic SearchingStart true");
+            h.Step(0.02f);
+            h.Run("call FileFind FileFindAllMusic searchingCancel");
+            Assert.Equal(2 + 6 * 2, h.ReadList("MS3D_AllMusicList.MS3").Length);
+            h.Get<RectTransform>("FileList").sizeDelta = new Vector2(1000, 2400);
+            h.Run("set FileFind FileFindAllMusic SearchingStart true");
+            h.Step(0.2f);
+            Assert.False(h.Get<FileFindAllMusic>("FileFind").SearchingStart);
+            Assert.Equal(2 + 6 * 6, h.ReadList("MS3D_AllMusicList.MS3").Length);
+
+            // The player without the right to read every folder passes over the one it may not read.
+            Directory.CreateDirectory(h.Path_("Locked/Inner"));
+            File.SetUnixFileMode(h.Path_("Locked"), UnixFileMode.None);
+            string output = RunPlayer(h, "setpriv", "--bounding-set -dac_override,-dac_read_search dotnet",
+                "set FileFind FileFindAllMusic SearchingStart true", "wait 1", "show FileList");
+            File.SetUnixFileMode(h.Path_("Locked"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            if (output != null) Assert.Equal(new[] { "Blue", "Green", "Mp3 Song", "Red" }, output.Split('\n').Where(l => l.Contains("/MainTxt: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
         }
+    }
+
+    /// <summary>The player itself, started through a wrapper over the harness's storage; its output, or null where the wrapper can't run.</summary>
+    static string RunPlayer(Harness h, string wrapper, string arguments, params string[] commands)
+    {
+        var start = new ProcessStartInfo(wrapper, arguments + " " + Path.Combine(AppContext.BaseDirectory, "player.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+        };
+        start.Environment["MS3D_STORAGE"] = h.Storage;
+        start.Environment["MS3D_CATALOGUE"] = h.Settings.Catalogue;
+        System.Diagnostics.Process player;
+        try { player = System.Diagnostics.Process.Start(start); } catch (System.ComponentModel.Win32Exception) { return null; }
+        player.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+        player.StandardInput.Close();
+        player.StandardError.ReadToEndAsync();
+        string output = player.StandardOutput.ReadToEnd();
+        player.WaitForExit();
+        return player.ExitCode != 0 && output.Length == 0 ? null : output;
     }
 
     [Fact]
@@ -221,6 +260,17 @@ public class JobTests
             Assert.Equal(new[] { "red" }, h.Rows("PlayList"));
             h.Run("call FileFind FileFindAllMusic ReturnMusicFileView");
             Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+
+            // A list loaded during a search stays when the search is left.
+            h.Run("set MusicFind InputField text ann");
+            h.Run("call FileFind FileFindAllMusic AlbumsMusicFileButton");
+            h.Run("set PlayListFind InputField text rock");
+            File.WriteAllLines(h.Data("other.PLT"), new[] { "MS3D Basic Play List", "Ver 1.0.1", h.Path_("Music/Jazz/blue.wav"), "1000" }, System.Text.Encoding.Unicode);
+            h.Run("call FileFind FileFindAllMusic setPlayListName other.PLT");
+            h.Run("call FileFind FileFindAllMusic BasicMusicPlayListPreSearch");
+            h.Run("call FileFind FileFindAllMusic ReturnMusicFileView");
+            Assert.Equal(new[] { "Day", "Mp3 Album", "Night" }, h.Rows());
+            Assert.Equal(new[] { "blue" }, h.Rows("PlayList"));
         }
     }
 
@@ -269,6 +319,16 @@ public class JobTests
             h.Run("call SubMenu bl_SubMenu on_button_playlist");
             Assert.Empty(h.Rows("PlayList"));
             Assert.Equal(2, h.ReadList("MS3D_BasicPlayList.PLT").Length);
+
+            // A track of the sound service is never in the play list, whatever the menu showed last.
+            Click(h, "Red");
+            h.Run("call SubMenu bl_SubMenu on_button_playlist");
+            Click(h, "Red");
+            Assert.Equal("≪", h.Text("SubMenu/Control/PivotPlayList/PlayList/Mark"));
+            h.Run("call FileFind FileFindAllMusic AllSoundCloudSearch 0");
+            h.Until(() => h.Rows("RadioList").Length == 2);
+            Click(h, "Rain", "RadioList");
+            Assert.Equal("≫", h.Text("SubMenu/Control/PivotPlayList/PlayList/Mark"));
         }
     }
 
@@ -311,6 +371,11 @@ public class JobTests
             h.Run("call PlayListButtons BottomButtonAudio onButton3Click");
             h.Run("call PlayListButtons BottomButtonAudio onButton4Click");
             Assert.Equal(new[] { "blue", "red" }, h.Rows("PlayList"));
+
+            // A taller view gets a pool of its own size, with each entry shown once.
+            h.Get<RectTransform>("PlayList").sizeDelta = new Vector2(1000, 2400);
+            h.Run("call FileFind FileFindAllMusic AddMusicFileInPlayList " + h.Path_("Music/Rock/tone.mp3") + " true");
+            Assert.Equal(new[] { "blue", "red", "tone" }, h.Rows("PlayList"));
         }
     }
 
@@ -400,23 +465,11 @@ public class JobTests
         using (var h = new Harness())
         {
             // The player itself, with no network at all: a network namespace of its own.
-            var start = new ProcessStartInfo("unshare", "-rn dotnet " + Path.Combine(AppContext.BaseDirectory, "player.dll"))
-            {
-                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-            };
-            start.Environment["MS3D_STORAGE"] = h.Storage;
-            start.Environment["MS3D_CATALOGUE"] = h.Settings.Catalogue;
-            System.Diagnostics.Process player;
-            try { player = System.Diagnostics.Process.Start(start); } catch (System.ComponentModel.Win32Exception) { return; }
-            player.StandardInput.Write(string.Join("\n", "call FileFind FileFindAllMusic AllSoundCloudSearch 0", "wait 1",
+            string output = RunPlayer(h, "unshare", "-rn dotnet", "call FileFind FileFindAllMusic AllSoundCloudSearch 0", "wait 1",
                 "call RadioList/Content/item_0 MusicFileListButton onButtonClick", "call SubMenu bl_SubMenu on_button_play", "show WifiYN",
                 "call SubMenu bl_SubMenu on_net_streamming_play true", "call WifiYN GameObject SetActive false", "show WifiYN", "wait 1", "show Title",
-                "call Admob AdMobMoney Update_DateTimeForStopAd", "show AdMessage", "quit") + "\n");
-            player.StandardInput.Close();
-            player.StandardError.ReadToEndAsync();
-            string output = player.StandardOutput.ReadToEnd();
-            player.WaitForExit();
-            if (player.ExitCode != 0 && output.Length == 0) return;
+                "call Admob AdMobMoney Update_DateTimeForStopAd", "show AdMessage");
+            if (output == null) return;
             Assert.Equal(new[] { "WifiYN/Text: Wifi is off. Data Fees may apply. continue ? ", "Title/Text: Rain", "AdMessage/Text: After internet connection, rerun app." },
                 output.Split('\n', StringSplitOptions.RemoveEmptyEntries));
         }
@@ -496,7 +549,8 @@ public class JobTests
             h.Run("set Bass/Input InputField text 0.25");
             h.Run("set Bass/Input InputField text 5");
             Assert.Equal(0.25f, h.Get<Slider>("Bass").value);
-            Assert.StartsWith("error: FormatException", h.Run("set Bass/Input InputField text"));
+            h.Run("set Bass/Input InputField text");
+            Assert.Equal("0.25", h.Get<InputField>("Bass/Input").text);
             h.Run("call AudioPlayer bl_AudioEffect onChange3D_mode 6");
             Assert.Equal("Parameter is saved in slot 1.", h.Text("EffectMessage/Text"));
             h.Run("set Bass Slider value 0.9");
@@ -640,6 +694,12 @@ public class JobTests
             h.Run("call Title bl_ScrollTitle Lock_EQ");
             h.Step(0.6f);
             Assert.Equal(1, h.Get<RectTransform>("LockEQ").localScale.y);
+            h.Run("call Title bl_ScrollTitle Lock_3D");
+            h.Step(0.1f);
+            h.Run("call Title bl_ScrollTitle Unlock_EQ");
+            h.Step(0.6f);
+            Assert.Equal(1, h.Get<RectTransform>("Lock3D").localScale.y);
+            Assert.Equal(0, h.Get<RectTransform>("LockEQ").localScale.y);
 
             h.Run("call Title bl_ScrollTitle on_visaulmode1");
             Assert.False(h.Scene.Find("PlaySubMenu/Visual").activeSelf);
@@ -651,6 +711,13 @@ public class JobTests
             h.Run("call Title bl_ScrollTitle EnableControlSetBox");
             Press(h, 500, 100);
             h.Step(0.3f);
+            Assert.False(title.showSetFlag);
+            // The settings box closing does not cut the play view's slide out short.
+            h.Run("call Title bl_ScrollTitle EnableControlSetBox");
+            Press(h, 500, 1000);
+            Press(h, 500, 1000);
+            h.Step(0.6f);
+            Assert.Equal("False", h.Run("call Title bl_ScrollTitle get_playmode"));
             Assert.False(title.showSetFlag);
 
             h.Run("call Title bl_ScrollTitle ShowLyric la_la");
@@ -825,6 +892,9 @@ public class JobTests
             Assert.Equal("Searching Musicfiles : " + h.Path_("Box/Inner") + "/", h.Text("Message/Text"));
             h.Run("call FileFind FileFindAllMusic upDirectory");
             Assert.Equal("Searching Musicfiles : " + h.Path_("Box") + "/", h.Text("Message/Text"));
+            h.Run("call FileFind FileFindAllMusic upDirectory");
+            h.Run("set FileInput InputField text Music/Rock/");
+            Assert.Equal("Searching Musicfiles : " + h.Path_("Music/Rock") + "/", h.Text("Message/Text"));
             h.Run("set FileInput InputField text " + h.Path_("Music/Rock/tone"));
             Assert.Equal(h.Path_("Music/Rock/tone.mp3"), answer);
             h.Run("call FileFind FileFindAllMusic No");

@@ -83,6 +83,7 @@ public class RuleTests
             Assert.Equal("-1", h.Run("call Plugin MusicMgr_Android searchAF_get_thread_status"));
             Assert.Equal("4", h.Run("call Plugin MusicMgr_Android get_AF_size"));
             Assert.Empty(h.Rows());
+            Assert.Equal(2 + 6 * 4, h.ReadList("MS3D_AllMusicList.MS3").Length);
             MusicPlugin.AudioPlugin.StorageRoot = h.Storage;
             h.Run("call FileFind FileFindAllMusic searchingAllMusicFiles");
             h.Until(() => h.Rows().Length == 4);
