@@ -79,7 +79,6 @@ public class bl_ScrollTitle : MonoBehaviour {
     private int screenHeight;
     private bool orgMode = false;
 
-    private RectTransform scale_rect;
     private bool lock3Dmode = false;
     private bool lockEQmode = false;
     private bool lockPlaymode = false;
@@ -196,7 +195,6 @@ public class bl_ScrollTitle : MonoBehaviour {
             _timeStartedLerping = Time.time;
             Vector3 _scale = Lock3D_Obj.transform.GetComponent<RectTransform> ().localScale;
             _scale.y = 0;
-            scale_rect = Lock3D_Obj.transform.GetComponent<RectTransform> ();
             StartCoroutine (ScaleMove (_scale, 0));
             // ボタンの変化
             Lock3D_lock.SetActive (false);
@@ -209,7 +207,6 @@ public class bl_ScrollTitle : MonoBehaviour {
         _timeStartedLerping = Time.time;
         Vector3 _scale = Lock3D_Obj.transform.GetComponent<RectTransform> ().localScale;
         _scale.y = 1;
-        scale_rect = Lock3D_Obj.transform.GetComponent<RectTransform> ();
         StartCoroutine (ScaleMove (_scale, 1));
         // ボタンの変化
         Lock3D_lock.SetActive (true);
@@ -223,7 +220,6 @@ public class bl_ScrollTitle : MonoBehaviour {
             _timeStartedLerping = Time.time;
             Vector3 _scale = LockEQ_Obj.transform.GetComponent<RectTransform> ().localScale;
             _scale.y = 0;
-            scale_rect = LockEQ_Obj.transform.GetComponent<RectTransform> ();
             StartCoroutine (ScaleMove (_scale, 2));
             // ボタンの変化
             LockEQ_lock.SetActive (false);
@@ -236,7 +232,6 @@ public class bl_ScrollTitle : MonoBehaviour {
         _timeStartedLerping = Time.time;
         Vector3 _scale = LockEQ_Obj.transform.GetComponent<RectTransform> ().localScale;
         _scale.y = 1;
-        scale_rect = LockEQ_Obj.transform.GetComponent<RectTransform> ();
         StartCoroutine (ScaleMove (_scale, 3));
         // ボタンの変化
         LockEQ_lock.SetActive (true);
