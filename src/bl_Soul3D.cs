@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Exception=System.Exception;
 
 
 public class bl_Soul3D {
@@ -36,21 +35,21 @@ public class bl_Soul3D {
     public float SoftR_gain;
     public float Dream_gain;
     public float Amp_gain;
-    private bl_Soul3D.biquad pl0;
-    private bl_Soul3D.biquad pr0;
-    private bl_Soul3D.biquad pl1;
-    private bl_Soul3D.biquad pr1;
-    private bl_Soul3D.biquad dfl;
-    private bl_Soul3D.biquad dfr;
-    private bl_Soul3D.biquad htl;
-    private bl_Soul3D.biquad htr;
-    private bl_Soul3D.reverb[,] a2b;
-    private bl_Soul3D.rbm_param rbm_p0;
-    private bl_Soul3D.Tlimit liml0;
-    private bl_Soul3D.Tlimit limr0;
-    private bl_Soul3D.Tlimit limrevl0;
-    private bl_Soul3D.Tlimit limrevr0;
-    private bl_Soul3D.TScomp[] scomp;
+    private biquad pl0;
+    private biquad pr0;
+    private biquad pl1;
+    private biquad pr1;
+    private biquad dfl;
+    private biquad dfr;
+    private biquad htl;
+    private biquad htr;
+    private reverb[,] a2b;
+    private rbm_param rbm_p0;
+    private Tlimit liml0;
+    private Tlimit limr0;
+    private Tlimit limrevl0;
+    private Tlimit limrevr0;
+    private TScomp[] scomp;
     private static float stateR;
     private static float stateL = 0;
     private static int fcount;
@@ -117,8 +116,8 @@ private struct TCross {
 
 private struct TEQ_param {
     public int band_num;
-    public bl_Soul3D.biquad[] lpl;
-    public bl_Soul3D.biquad[] lpr;
+    public biquad[] lpl;
+    public biquad[] lpr;
     public float[] eq_gain;
 }
 
@@ -186,7 +185,7 @@ private struct Tlimit {
     public int bufsize;
     public float[,] limit_tbl1;
     public float[,] limit_tbl2;
-    public bl_Soul3D.Tdelay delay;
+    public Tdelay delay;
 }
 
 private struct biquad {
@@ -242,101 +241,101 @@ private struct reverb {
     public int Delay;
 }
 
-private System.IO.FileStream m_Stream;
-private System.IO.StreamWriter m_writer;
+private FileStream m_Stream;
+private StreamWriter m_writer;
 public float[] Ref_gain = new float[10];
 public float[] Ref_delay = new float[10];
 public float[] Ref_Again = new float[10];
-private void BiQuad_status_init(ref bl_Soul3D.biquad b) {
+private void BiQuad_status_init(ref biquad b) {
     b.x1 =  b.x2 = 0.0f;
     b.y1 = b.y2 = 0.0f;
 }
-private void BiQuad_new(bl_Soul3D.FilterType type, float dbGain, float freq, float srate, float bandwidth, ref bl_Soul3D.biquad b) {
+private void BiQuad_new(FilterType type, float dbGain, float freq, float srate, float bandwidth, ref biquad b) {
     float A, omega, sn, cs, alpha, beta;
     float a0 = 1.0f, a1 = 1.0f, a2 = 1.0f, b0 = 1.0f, b1 = 1.0f, b2 = 1.0f;
-    A = UnityEngine.Mathf.Pow(10.0f, dbGain / 40); omega = 2.0f * 3.14159265f * freq / srate;
-    sn = UnityEngine.Mathf.Sin(omega);
-    cs = UnityEngine.Mathf.Cos(omega);
+    A = Mathf.Pow(10.0f, dbGain / 40); omega = 2.0f * 3.14159265f * freq / srate;
+    sn = Mathf.Sin(omega);
+    cs = Mathf.Cos(omega);
     float alpha_tmp = 0.346573621f * bandwidth * omega / sn;
     // Bandwidth-to-alpha conversion via sinh, where 0.3466 is ln2/2. The fixed-coefficient types
     // below ignore alpha, beta and A, so freq 0 only affects the unused values.
-    alpha = sn * (UnityEngine.Mathf.Exp(alpha_tmp) - UnityEngine.Mathf.Exp(-alpha_tmp)) / 2; beta = UnityEngine.Mathf.Sqrt(A + A);
+    alpha = sn * (Mathf.Exp(alpha_tmp) - Mathf.Exp(-alpha_tmp)) / 2; beta = Mathf.Sqrt(A + A);
     switch (type) {
-        case bl_Soul3D.FilterType.LPF:
+        case FilterType.LPF:
             b0 = (1 - cs) / 2; b1 = 1 - cs; b2 = (1 - cs) / 2;
             a0 = 1 + alpha; a1 = -2 * cs; a2 = 1 - alpha; break;
-        case bl_Soul3D.FilterType.HPF:
+        case FilterType.HPF:
             b0 = (1 + cs) / 2; b1 = -(1 + cs); b2 = (1 + cs) / 2;
             a0 = 1 + alpha; a1 = -2 * cs; a2 = 1 - alpha; break;
-        case bl_Soul3D.FilterType.BPF:
+        case FilterType.BPF:
             b0 = alpha; b1 = 0; b2 = -alpha;
             a0 = 1 + alpha; a1 = -2 * cs; a2 = 1 - alpha; break;
-        case bl_Soul3D.FilterType.PEQ:
+        case FilterType.PEQ:
             b0 = 1+(alpha*A); b1 = -2*cs; b2 = 1-(alpha*A);
             a0 = 1+(alpha/A); a1 = -2*cs; a2 = 1-(alpha/A); break;
-        case bl_Soul3D.FilterType.LSH:
+        case FilterType.LSH:
             b0 = A*((A+1)-(A-1)*cs+beta*sn); b1 = 2*A*((A-1)-(A+1)*cs);
             b2 = A*((A+1)-(A-1)*cs-beta*sn);
             a0 = (A+1)+(A-1)*cs+beta*sn; a1 = -2*((A-1)+(A+1)*cs);
             a2 = (A+1)+(A-1)*cs-beta*sn; break;
-        case bl_Soul3D.FilterType.HSH:
+        case FilterType.HSH:
             b0 = A*((A+1)+(A-1)*cs+beta*sn); b1 = -2*A*((A-1)+(A+1)*cs);
             b2 = A*((A+1)+(A-1)*cs-beta*sn);
             a0 = (A+1)-(A-1)*cs+beta*sn; a1 = 2*((A-1)-(A+1)*cs);
             a2 = (A+1)-(A-1)*cs-beta*sn; break;
-        case bl_Soul3D.FilterType.PSP0:
+        case FilterType.PSP0:
             b0 = -0.8677025323f; b1 = 1.4896195813f; b2 = -0.6888971768f;
             a0 = 1.0000000000f; a1 = -1.2667612404f; a2 = 0.2865733801f;
             break;
-        case bl_Soul3D.FilterType.PSP1:
+        case FilterType.PSP1:
             b0 = -0.9991844821f; b1 = 0.0000000000f; b2 = 0.0000000000f;
             a0 = 1.0000000000f; a1 = -0.1931844364f; a2 = 0.0000000000f;
             break;
-        case bl_Soul3D.FilterType.LPF0:
+        case FilterType.LPF0:
             b0 = 0.005682856280689132f; b1 = 0.0000000000f; b2 = 0.0000000000f;
             a0 = 1.0000000000f; a1 = -0.994317143719311f; a2 = 0.0000000000f;
             break;
-        case bl_Soul3D.FilterType.LPF1:
+        case FilterType.LPF1:
             b0 = 0.8006828562806873f; b1 = 0.0000000000f; b2 = 0.0000000000f;
             a0 = 1.0000000000f; a1 = 0.1943171437193128f; a2 = 0.0000000000f;
             break;
-        case bl_Soul3D.FilterType.TBFL:
+        case FilterType.TBFL:
             b0 = 0.00010291776722322389f; b1 = 0.0000000000f; b2 = 0.0000000000f;
             a0 = 1.0000000000f; a1 = -1.9972288757696993f; a2 = 0.9972619045967707f;
             break;
-        case bl_Soul3D.FilterType.TBFM:
+        case FilterType.TBFM:
             b0 = 0.0006222828199897685f; b1 = 0.0000000000f; b2 = 0.0000000000f;
             a0 = 1.0000000000f; a1 = -1.9924871737874464f; a2 = 0.9925867875643585f;
             break;
-        case bl_Soul3D.FilterType.HETF:
+        case FilterType.HETF:
             b0 = 1.8974476998f; b1 = -1.8974476998f; b2 = 0.0000000000000f;
             a0 = 1.0f;a1 = -0.90195316424f; a2 = 0.0000000000f;
             break;
-        case bl_Soul3D.FilterType.DEFF:
+        case FilterType.DEFF:
             b0 = 0.8027190461f; b1 = -1.6054380922f; b2 = 0.802719046f;
             a0 = 1.0f; a1 = -1.59548845889f; a2 = 0.6153875585f;
             break;
-        case bl_Soul3D.FilterType.CHPF:
+        case FilterType.CHPF:
             b0 = 0.18974476998f; b1 = -0.18974476998f; b2 = 0.000000f;
             a0 = 1.0f; a1 = -0.90195316424f; a2 = 0.0000000f;
             break;
-        case bl_Soul3D.FilterType.LPL0:
+        case FilterType.LPL0:
             b0 = 0.18974476998f; b1 = -0.18974476998f; b2 = 0.000000f;
             a0 = 1.0f; a1 = -0.90195316424f; a2 = 0.0000000f;
             break;
-        case bl_Soul3D.FilterType.LPL1:
+        case FilterType.LPL1:
             b0 = 0.3072f; b1 = 0.0000f; b2 = 0.0000f;
             a0 = 1.0f; a1 = -0.8713f; a2 = 0.0000f;
             break;
-        case bl_Soul3D.FilterType.LPL2:
+        case FilterType.LPL2:
             b0 = 0.6547f; b1 = 0.0000f; b2 = 0.0000f;
             a0 = 1.0f; a1 = -0.5635f; a2 = 0.0000f;
             break;
-        case bl_Soul3D.FilterType.LPL3:
+        case FilterType.LPL3:
             b0 = 0.6547f; b1 = 0.0000f; b2 = 0.0000f;
             a0 = 1.0f; a1 = -0.5635f; a2 = 0.0000f;
             break;
-        case bl_Soul3D.FilterType.LPL4:            
+        case FilterType.LPL4:            
             b0 = 0.0317f; b1 = 0.0000f; b2 = 0.0000f;
             a0 = 1.0f; a1 = -1.7969f; a2 = 0.8279f;
             break;
@@ -347,20 +346,20 @@ private void BiQuad_new(bl_Soul3D.FilterType type, float dbGain, float freq, flo
     b.x1 = b.x2 = 0.0f;
     b.y1 = b.y2 = 0.0f;
 }
-private void Reverb_status_init(ref bl_Soul3D.reverb b) {
+private void Reverb_status_init(ref reverb b) {
     b.p = 0; b.a = 0.0f; b.d1 = 0.0f; b.d2 = 0.0f; b.fstate = 0.0f;
     b.x1 = b.x2 = 0.0f;
     b.y1 = b.y2 = 0.0f;
     for (int n = 0; n < (b.D+1); n++) b.w[n] = 0.0f;
 }
-private void Reverb_new(bl_Soul3D.FilterType type, float dbGain, float freq, float srate, float bandwidth, int Delay, int MaxDelay, float feedback, float amp, ref bl_Soul3D.reverb b) {
+private void Reverb_new(FilterType type, float dbGain, float freq, float srate, float bandwidth, int Delay, int MaxDelay, float feedback, float amp, ref reverb b) {
     float A, omega, sn, cs, alpha, beta;
     float a0 = 1.0f, a1 = 1.0f, a2 = 1.0f, b0 = 1.0f, b1 = 1.0f, b2 = 1.0f;
-    A = UnityEngine.Mathf.Pow(10.0f, dbGain / 40); omega = 2.0f * 3.14159265f * freq / srate;
-    sn = UnityEngine.Mathf.Sin(omega); cs = UnityEngine.Mathf.Cos(omega);
+    A = Mathf.Pow(10.0f, dbGain / 40); omega = 2.0f * 3.14159265f * freq / srate;
+    sn = Mathf.Sin(omega); cs = Mathf.Cos(omega);
     float alpha_tmp = 0.346573621f * bandwidth * omega / sn;
-    alpha = sn * (UnityEngine.Mathf.Exp(alpha_tmp) - UnityEngine.Mathf.Exp(-alpha_tmp)) / 2;
-    beta = UnityEngine.Mathf.Sqrt(A + A);
+    alpha = sn * (Mathf.Exp(alpha_tmp) - Mathf.Exp(-alpha_tmp)) / 2;
+    beta = Mathf.Sqrt(A + A);
     // The buffer holds MaxDelay+1 samples so that a delay of MaxDelay is reachable.
     b.w = new float[MaxDelay+1];
     b.p = 0; b.D = MaxDelay; b.Delay = Delay;
@@ -374,12 +373,12 @@ private void Reverb_new(bl_Soul3D.FilterType type, float dbGain, float freq, flo
     b.y1 = b.y2 = 0.0f;
     for (int n = 0; n < (b.D+1); n++) b.w[n] = 0.0f;
 }
-private void Tdelay_status_init(ref bl_Soul3D.Tdelay b) {
+private void Tdelay_status_init(ref Tdelay b) {
     b.p = 0; b.count = 0;
     b.r = 0; b.r1 = 0; b.r2 = 0; b.r3 = 0;
     for (int n = 0; n < (b.D+1); n++) b.w[n] = 0.0f;
 }
-private void Tdelay_new(int Delay, ref bl_Soul3D.Tdelay b) {
+private void Tdelay_new(int Delay, ref Tdelay b) {
     b.w = new float[Delay+1];
     b.p = 0;
     b.D = Delay; b.M = Delay+1;
@@ -387,20 +386,20 @@ private void Tdelay_new(int Delay, ref bl_Soul3D.Tdelay b) {
     b.r = 0; b.r1 = 0; b.r2 = 0; b.r3 = 0;
     for (int n = 0; n < (Delay+1); n++) b.w[n] = 0.0f;
 }
-private float Get_Limit_Gain(float env, int flag, ref bl_Soul3D.Tlimit b) {
+private float Get_Limit_Gain(float env, int flag, ref Tlimit b) {
     float gain = 1.0f;
     // Below Th the gain stays at 1. Th is 32767 * 10^(-16/20), about 5193, roughly -16 dB below
     // full scale.
     if (env >= b.Th) {
-        float env_log = UnityEngine.Mathf.Log(env);
+        float env_log = Mathf.Log(env);
         // Soft limiter curve, worked in natural logs. R1 converts dB to nepers, R2 is the ceiling
         // level in nepers, and C_T2 and C_2T fix the knee between Th and the ceiling. The result
         // is exp(target_log - env_log), the gain that brings the envelope to the target.
-        gain = UnityEngine.Mathf.Exp(b.R2 - b.R1*b.C_T2/(env_log/b.R1 + b.C_2T) - env_log);
+        gain = Mathf.Exp(b.R2 - b.R1*b.C_T2/(env_log/b.R1 + b.C_2T) - env_log);
     }
     return gain;
 }
-private void Set_TLimit_TB(ref bl_Soul3D.Tlimit b, ref bl_Soul3D.Tlimit b1, ref bl_Soul3D.Tlimit b2, int m1, int m2) {
+private void Set_TLimit_TB(ref Tlimit b, ref Tlimit b1, ref Tlimit b2, int m1, int m2) {
     int n = 0;
     float env;
     for (; n < (HDF_1TBL_NUM/16+1); n++) {
@@ -415,7 +414,7 @@ private void Set_TLimit_TB(ref bl_Soul3D.Tlimit b, ref bl_Soul3D.Tlimit b1, ref 
         b.limit_tbl2[1,n] = Get_Limit_Gain(env, m2, ref b2);
     }
 }
-private void Tlimit_status_init(ref bl_Soul3D.Tlimit b) {
+private void Tlimit_status_init(ref Tlimit b) {
     b.bufidx = 0;
     b.sum = 0.0f;
     b.envelop = 0.0f;
@@ -424,7 +423,7 @@ private void Tlimit_status_init(ref bl_Soul3D.Tlimit b) {
     b.gainMin = 1.0f;
     for (int n = 0; n < b.bufsize+1; n++) b.buffer[n] = 0.0f;
 }
-private void Tlimit_new(int srate, int bufsize, ref bl_Soul3D.Tlimit b) {
+private void Tlimit_new(int srate, int bufsize, ref Tlimit b) {
     int i;
     float max_sample = 32767.0f;
     // Time constants in samples. At 44100 Hz the attack is 10 ms = 441 samples and the release is
@@ -433,33 +432,33 @@ private void Tlimit_new(int srate, int bufsize, ref bl_Soul3D.Tlimit b) {
     float releaseDT = 1.0f*srate/1000.0f*50.0f;
     float m2 = 0.0f;
     float m3 = -16.0f;
-    m2 = max_sample*UnityEngine.Mathf.Pow(10.0f, m2/20);
-    m3 = max_sample*UnityEngine.Mathf.Pow(10.0f, m3/20);
+    m2 = max_sample*Mathf.Pow(10.0f, m2/20);
+    m3 = max_sample*Mathf.Pow(10.0f, m3/20);
     b.Th = m3;
     // m4 is the ceiling in dB (20*log10(32767) is about 90.3) and m5 is the threshold in dB (about
     // 74.3). The knee terms use their 16 dB difference.
-    float m4 = 20.0f * UnityEngine.Mathf.Log(m2) / UnityEngine.Mathf.Log(10);
-    float m5 = 20.0f * UnityEngine.Mathf.Log(m3) / UnityEngine.Mathf.Log(10);
-    b.R1 = UnityEngine.Mathf.Log(10.0f) / 20.0f;
+    float m4 = 20.0f * Mathf.Log(m2) / Mathf.Log(10);
+    float m5 = 20.0f * Mathf.Log(m3) / Mathf.Log(10);
+    b.R1 = Mathf.Log(10.0f) / 20.0f;
     b.C_T2 = (m4-m5)*(m4-m5);  b.C_2T = m4-2.0f*m5;
     b.R2 = b.R1*m4;
     b.limit_tbl1 = new float[2,HDF_1TBL_NUM];
     b.limit_tbl2 = new float[2,HDF_1TBL_NUM];
     Set_TLimit_TB(ref b, ref b, ref b, 0, 1);
-    if (attackDT > 0.0f) {b.attackD = UnityEngine.Mathf.Exp(-(1.0f/(attackDT)));} else {b.attackD = 0.0f;}
-    if (releaseDT > 0.0f) {b.releaseD = UnityEngine.Mathf.Exp(-(1.0f/(releaseDT)));} else {b.releaseD = 0.0f;}
+    if (attackDT > 0.0f) {b.attackD = Mathf.Exp(-(1.0f/(attackDT)));} else {b.attackD = 0.0f;}
+    if (releaseDT > 0.0f) {b.releaseD = Mathf.Exp(-(1.0f/(releaseDT)));} else {b.releaseD = 0.0f;}
     b.buffer = new float[bufsize+1];
     b.bufidx = 0;
     b.sum = 0.0f;
     b.bufsize = bufsize;
     b.envelop = 0.0f;
-    b.delay = new bl_Soul3D.Tdelay();;
+    b.delay = new Tdelay();
     Tdelay_new(2000, ref b.delay);
     b.gain = 1.0f;
     b.gainMin = 1.0f;
     for (i = 0; i < bufsize+1; i++) b.buffer[i] = 0.0f;
 }
-private void SetScomp_TB(ref bl_Soul3D.TScomp b, ref bl_Soul3D.TScomp b1, ref bl_Soul3D.TScomp b2, int m1, int m2) {
+private void SetScomp_TB(ref TScomp b, ref TScomp b1, ref TScomp b2, int m1, int m2) {
     int n = 0;
     float env;
     for (; n < (CMP_1TBL_NUM+1); n++) {
@@ -474,26 +473,26 @@ private void SetScomp_TB(ref bl_Soul3D.TScomp b, ref bl_Soul3D.TScomp b1, ref bl
         b.comp_tbl2[1,n] = GetScompGain(env, m2, ref b2);
     }
 }
-private float GetScompGain(float env, int flag, ref bl_Soul3D.TScomp b) {
+private float GetScompGain(float env, int flag, ref TScomp b) {
     float gain;
     if (flag == 0) {
         gain = 1.0f;
         if (env >= b.HighTh) {
-            float env_log = UnityEngine.Mathf.Log(env);
-            gain = UnityEngine.Mathf.Exp((env_log - b.threshold_log)*b.r);
+            float env_log = Mathf.Log(env);
+            gain = Mathf.Exp((env_log - b.threshold_log)*b.r);
         } else {
             if (env >= b.LowTh) {
-                float env_log = UnityEngine.Mathf.Log(env);
+                float env_log = Mathf.Log(env);
                 float x = env_log - b.threshold_log + b.log_soft;
-                gain = UnityEngine.Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
+                gain = Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
             } else {
                 if (b.deessing != 0) {
                     float env_log = 0.0f;
-                    if (b.deessing == 1) env_log = UnityEngine.Mathf.Log(env*((env+1)/b.LowTh));
-                    if (b.deessing == 2) env_log = UnityEngine.Mathf.Log(env*UnityEngine.Mathf.Sqrt((env+1)/b.LowTh));
-                    if (b.deessing == 3) env_log = UnityEngine.Mathf.Log(env);
+                    if (b.deessing == 1) env_log = Mathf.Log(env*((env+1)/b.LowTh));
+                    if (b.deessing == 2) env_log = Mathf.Log(env*Mathf.Sqrt((env+1)/b.LowTh));
+                    if (b.deessing == 3) env_log = Mathf.Log(env);
                     float x = env_log - b.threshold_log + b.log_soft;
-                    gain = UnityEngine.Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
+                    gain = Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
                 }
             }
         }
@@ -501,21 +500,21 @@ private float GetScompGain(float env, int flag, ref bl_Soul3D.TScomp b) {
     } else {
         gain = 1.0f;
         if (env >= b.HighTh) {
-            float env_log = UnityEngine.Mathf.Log(env);
-            gain = UnityEngine.Mathf.Exp((env_log - b.threshold_log)*b.r);
+            float env_log = Mathf.Log(env);
+            gain = Mathf.Exp((env_log - b.threshold_log)*b.r);
         } else {
             if (env >= b.LowTh) {
-                float env_log = UnityEngine.Mathf.Log(env) + (env-b.LowTh)*0.00005f;
+                float env_log = Mathf.Log(env) + (env-b.LowTh)*0.00005f;
                 float x = env_log - b.threshold_log + b.log_soft;
-                gain = UnityEngine.Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
+                gain = Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
             } else {
                 if (b.deessing != 0) {
                     float env_log = 0.0f;
-                    if (b.deessing == 1) env_log = UnityEngine.Mathf.Log(env*((env+1)/b.LowTh));
-                    if (b.deessing == 2) env_log = UnityEngine.Mathf.Log(env*UnityEngine.Mathf.Sqrt((env+1)/b.LowTh));
-                    if (b.deessing == 3) env_log = UnityEngine.Mathf.Log(env);
+                    if (b.deessing == 1) env_log = Mathf.Log(env*((env+1)/b.LowTh));
+                    if (b.deessing == 2) env_log = Mathf.Log(env*Mathf.Sqrt((env+1)/b.LowTh));
+                    if (b.deessing == 3) env_log = Mathf.Log(env);
                     float x = env_log - b.threshold_log + b.log_soft;
-                    gain = UnityEngine.Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
+                    gain = Mathf.Exp(x * x * b.r / (4.0f * b.log_soft));
                 }
             }
         }
@@ -523,41 +522,41 @@ private float GetScompGain(float env, int flag, ref bl_Soul3D.TScomp b) {
     }
     return gain;
 }
-private void TScomp_status_init(ref bl_Soul3D.TScomp b) {
+private void TScomp_status_init(ref TScomp b) {
     b.bufidx = 0;
     b.sum = 0.0f;
     b.envelop = 0.0f;
     b.state = 0.0f;
     for (int n = 0; n < b.bufsize+1; n++) b.buffer[n] = 0.0f;
 }
-private void TScomp_new(float attackD, float releaseD, float SoftKneeL, float SoftKneeH, float Thr, float Ratio, int deessing, int bufsize, float scale, ref bl_Soul3D.TScomp b) {
+private void TScomp_new(float attackD, float releaseD, float SoftKneeL, float SoftKneeH, float Thr, float Ratio, int deessing, int bufsize, float scale, ref TScomp b) {
     int i;
     float max_sample = 32767.0f;
     float org_thr = Thr;
     // Thresholds are converted from dB to the 16-bit scale. With Thr = -10, the threshold is
     // 32767*10^(-0.5), about 10362.
-    Thr = max_sample*UnityEngine.Mathf.Pow(10.0f, Thr/20);
-    b.threshold_log = UnityEngine.Mathf.Log(Thr);
+    Thr = max_sample*Mathf.Pow(10.0f, Thr/20);
+    b.threshold_log = Mathf.Log(Thr);
     float SoftKneeAve = (SoftKneeL + SoftKneeH)/2.0f;
     // The soft knee spans LowTh to HighTh around the threshold. Inside it the gain follows a
     // quadratic in log level, x²·r/(4·log_soft), which joins the straight slope at HighTh.
-    b.log_soft = UnityEngine.Mathf.Log(UnityEngine.Mathf.Pow(10.0f, SoftKneeAve/20));
-    b.LowTh = Thr*UnityEngine.Mathf.Pow(10.0f, -SoftKneeL/20);
-    b.HighTh = Thr*UnityEngine.Mathf.Pow(10.0f, SoftKneeH/20);
+    b.log_soft = Mathf.Log(Mathf.Pow(10.0f, SoftKneeAve/20));
+    b.LowTh = Thr*Mathf.Pow(10.0f, -SoftKneeL/20);
+    b.HighTh = Thr*Mathf.Pow(10.0f, SoftKneeH/20);
     // r is the log-domain slope above the knee. Ratio 5 gives r = -0.8, so each neper over the
     // threshold is cut by 0.8 neper.
     b.r = -(1.0f-(1.0f/Ratio));
-    b.scale = UnityEngine.Mathf.Pow(10.0f, scale/20);
+    b.scale = Mathf.Pow(10.0f, scale/20);
     // agc_gain is make-up gain that offsets the reduction at the threshold. It is folded into
     // every table entry together with scale.
-    b.agc_gain = 1.0f/UnityEngine.Mathf.Pow(10.0f, -b.r*org_thr/20);
+    b.agc_gain = 1.0f/Mathf.Pow(10.0f, -b.r*org_thr/20);
     b.attackCount = 0; b.deessing = deessing;
     b.nagativ_slop = 0.1f; b.state = 0.0f;
     b.comp_tbl1 = new float[2,HDF_1TBL_NUM];
     b.comp_tbl2 = new float[2,HDF_1TBL_NUM];
     SetScomp_TB(ref b, ref b, ref b, 0, 1);
-    if (attackD > 0.0f) {b.attackD = UnityEngine.Mathf.Exp(-1.0f/(attackD));} else {attackD = 0.0f;}
-    if (releaseD > 0.0f) {b.releaseD = UnityEngine.Mathf.Exp(-1.0f/(releaseD));} else {releaseD = 0.0f;}
+    if (attackD > 0.0f) {b.attackD = Mathf.Exp(-1.0f/(attackD));} else {attackD = 0.0f;}
+    if (releaseD > 0.0f) {b.releaseD = Mathf.Exp(-1.0f/(releaseD));} else {releaseD = 0.0f;}
     b.buffer = new float[bufsize+1];
     b.bufidx = 0;
     b.sum = 0.0f;
@@ -565,9 +564,9 @@ private void TScomp_new(float attackD, float releaseD, float SoftKneeL, float So
     b.envelop = 0.0f;
     for (i = 0; i < bufsize+1; i++) b.buffer[i] = 0.0f;
 }
-private void BiQuadMixBlk(float[] inL, float[] inR, float[] Out, float w, int num, ref bl_Soul3D.biquad b) {
+private void BiQuadMixBlk(float[] inL, float[] inR, float[] Out, float w, int num, ref biquad b) {
     int i;
-    float xn0, yn0, x1, x2, y1, y2, s;
+    float xn0, x1, x2, y1, y2, s;
     float a0 = b.a0; float a1 = b.a1; float a2 = b.a2;
     float b1 = b.a3; float b2 = b.a4;
     x1 = b.x1; x2 = b.x2;
@@ -584,9 +583,9 @@ private void BiQuadMixBlk(float[] inL, float[] inR, float[] Out, float w, int nu
     b.x1 = x1; b.x2 = x2;
     b.y1 = y1; b.y2 = y2;
 }
-private void BiQuadMixBlk_Scale(float[] inL, float[] inR, float[] Out, float s, int num, ref bl_Soul3D.biquad b) {
+private void BiQuadMixBlk_Scale(float[] inL, float[] inR, float[] Out, float s, int num, ref biquad b) {
     int i;
-    float xn0, yn0, x1, x2, y1, y2;
+    float xn0, x1, x2, y1, y2;
     float a0 = b.a0; float a1 = b.a1; float a2 = b.a2;
     float b1 = b.a3; float b2 = b.a4;
     x1 = b.x1; x2 = b.x2;
@@ -601,9 +600,9 @@ private void BiQuadMixBlk_Scale(float[] inL, float[] inR, float[] Out, float s, 
     b.x1 = x1; b.x2 = x2;
     b.y1 = y1; b.y2 = y2;
 }
-private void AllpassBlkAddOut(float[] InL, float[] InR, float[] Out, float mixgain, float scale, int numSamples, ref bl_Soul3D.reverb b) {
+private void AllpassBlkAddOut(float[] InL, float[] InR, float[] Out, float mixgain, float scale, int numSamples, ref reverb b) {
     int i, wpos, D, Delay;
-    float yi, Di, qi, pi, x, y, v, y1, d1, fstate, a, feedback;
+    float yi, Di, qi, pi, x, y1, d1, fstate, a, feedback;
     wpos = b.p; y1 = b.a; d1 = b.d1;
     float[] w = b.w;
     D = b.D; Delay = b.Delay;
@@ -629,9 +628,9 @@ private void AllpassBlkAddOut(float[] InL, float[] InR, float[] Out, float mixga
     b.fstate = fstate;
     b.p = wpos;
 }
-private void AllpassBlkAddIn(float[] InL, float[] InR, float[] Out, float mixgain, float scale, int numSamples, ref bl_Soul3D.reverb b) {
+private void AllpassBlkAddIn(float[] InL, float[] InR, float[] Out, float mixgain, float scale, int numSamples, ref reverb b) {
     int i, wpos, D, Delay;
-    float yi, Di, qi, pi, x, y, v, y1, d1, fstate, a, feedback;
+    float yi, Di, qi, pi, x, y1, d1, fstate, a, feedback;
     wpos = b.p; y1 = b.a; d1 = b.d1;
     float[] w = b.w;
     D = b.D; Delay = b.Delay;
@@ -659,7 +658,7 @@ private void LPF1D(ref float[] Lpcm, ref float[] Rpcm, ref float[] Lout, ref flo
         stateR = Rout[i];
     }
 }
-private float limit(float sample, ref bl_Soul3D.Tlimit b) {
+private float limit(float sample, ref Tlimit b) {
     int i;
     // Ring buffer of squared samples. sum is kept as a running sum, so each step costs one
     // subtract and one add instead of a full re-sum. It is clamped at zero because float drift can
@@ -671,7 +670,7 @@ private float limit(float sample, ref bl_Soul3D.Tlimit b) {
     if (b.sum < 0.0f) b.sum = 0.0f;
     // RMS over the last bufsize samples, then smoothed with attackD when rising and releaseD when
     // falling.
-    float c = UnityEngine.Mathf.Sqrt(b.sum/b.bufsize);
+    float c = Mathf.Sqrt(b.sum/b.bufsize);
     float d;
     if (c > b.envelop) {d = b.attackD;} else {d = b.releaseD;}
     b.envelop = (1.0f-d)*c+d*b.envelop;
@@ -709,7 +708,7 @@ private float limit(float sample, ref bl_Soul3D.Tlimit b) {
     if (b.gain < b.gainMin) {b.gain = b.gain*0.99f+b.gainMin*0.01f;} else {b.gain = b.gain*0.6f+b.gainMin*0.4f;}
     return b.gain;
 }
-private void Blimit(ref float[] L_in, ref float[] R_in, ref float[] L_out, ref float[] R_out, float scale, int numSamples, ref bl_Soul3D.Tlimit bl, ref bl_Soul3D.Tlimit br) {
+private void Blimit(ref float[] L_in, ref float[] R_in, ref float[] L_out, ref float[] R_out, float scale, int numSamples, ref Tlimit bl, ref Tlimit br) {
     for (int i = 0; i < numSamples; i++) {
         float x0 = L_in[i];
         float x1 = R_in[i];
@@ -724,9 +723,9 @@ private void Blimit(ref float[] L_in, ref float[] R_in, ref float[] L_out, ref f
         R_out[i] = x1;
     }
 }
-private void ScompressorBlkAdd(float[] In, float[] Out, float scale, int numSamples, ref bl_Soul3D.TScomp b) {
+private void ScompressorBlkAdd(float[] In, float[] Out, float scale, int numSamples, ref TScomp b) {
     int i, bufidx, bufsize;
-    float sum, gain, state, envelop, attackD, releaseD, tmpa, tmpb, diff_attack, diff_coef;
+    float sum, gain, state, envelop, attackD, releaseD, tmpa, tmpb, diff_attack;
     bufidx = b.bufidx; bufsize = b.bufsize;
     sum = b.sum; envelop = b.envelop;
     float[] buffer = b.buffer;
@@ -736,7 +735,7 @@ private void ScompressorBlkAdd(float[] In, float[] Out, float scale, int numSamp
     for (i = 0; i < numSamples; i++) {
         if (bufidx == bufsize-1) {bufidx = 0;} else {bufidx++;}
         sum -= buffer[bufidx];
-        buffer[bufidx] = UnityEngine.Mathf.Abs(In[i]);
+        buffer[bufidx] = Mathf.Abs(In[i]);
         sum += buffer[bufidx];
         if (sum < 0.0f) sum = 0.0f;
         // Average absolute value over the last bufsize samples.
@@ -749,7 +748,7 @@ private void ScompressorBlkAdd(float[] In, float[] Out, float scale, int numSamp
         // Upward-leaning level gain (env/32767)^-0.1. It is 1 at full scale. The floor of 50 on
         // the envelope caps the gain at about (50/32767)^-0.1, roughly 1.91, so silence is not
         // boosted without bound.
-        gain = UnityEngine.Mathf.Pow(envelop/32767.0f, -0.1f);
+        gain = Mathf.Pow(envelop/32767.0f, -0.1f);
         if (gain <= 0.0f) gain = 0.0f;
         // One-pole smoothing of the compressed sample: 10% previous state plus 90% new input.
         state = state*0.1f + In[i]*gain*scale*0.9f;
@@ -775,7 +774,7 @@ private void MixTypeE_Add(float[] L_in, float[] R_in, float[] L_1, float[] R_1, 
         R_in[i] = s1 * y0 + s2*y1 + s3*x1;
     }
 }
-private void RM_Cross(float[] inL, float[] inR, float[] outL, float[] outR, float gain, int delay, int num, bl_Soul3D.Tdelay ld, bl_Soul3D.Tdelay rd, bl_Soul3D.TCross c) {
+private void RM_Cross(float[] inL, float[] inR, float[] outL, float[] outR, float gain, int delay, int num, Tdelay ld, Tdelay rd, TCross c) {
     float[] lw = ld.w; float[] rw;
     int lpos = ld.p; int rpos;
     int lD = ld.D; rw = rd.w;
@@ -902,16 +901,16 @@ public void SoulMateEffectSetereo(float[] data, bool mode){
                 // lasts hangoverSample/2 frames. With the default 44100 that is 22050 frames,
                 // about 0.5 s at 44.1 kHz. At startCount = 11025 the output is 75% dry and 25%
                 // processed.
-                data[2*i] = ((hangoverSample-startCount)*data[2*i]+startCount*(Pcm0_L[i]/32767.0f))/hangoverSample;
-                data[2*i+1] = ((hangoverSample-startCount)*data[2*i+1]+startCount*(Pcm0_R[i]/32767.0f))/hangoverSample;
+                data[2*i] = ((hangoverSample-startCount)*data[2*i]+startCount*(Pcm0_L[i]/max_value))/hangoverSample;
+                data[2*i+1] = ((hangoverSample-startCount)*data[2*i+1]+startCount*(Pcm0_R[i]/max_value))/hangoverSample;
                 startCount += 2;
                 if (startCount > hangoverSample)
                 startCount = hangoverSample;
             }
         } else {
             for (i = 0; i < len; i++) {
-                data[2*i] = Pcm0_L[i]/32767.0f;
-                data[2*i+1] = Pcm0_R[i]/32767.0f;
+                data[2*i] = Pcm0_L[i]/max_value;
+                data[2*i+1] = Pcm0_R[i]/max_value;
             }
         }
     } else {
@@ -923,8 +922,8 @@ public void SoulMateEffectSetereo(float[] data, bool mode){
                 // The fade-out uses the same weighting but startCount falls by 1 per frame, so
                 // from full effect it takes hangoverSample frames. That is 44100 frames, about 1
                 // s, twice as long as the fade-in.
-                data[2*i] = ((hangoverSample-startCount)*data[2*i]+startCount*(Pcm0_L[i]/32767.0f))/hangoverSample;
-                data[2*i+1] = ((hangoverSample-startCount)*data[2*i+1]+startCount*(Pcm0_R[i]/32767.0f))/hangoverSample;
+                data[2*i] = ((hangoverSample-startCount)*data[2*i]+startCount*(Pcm0_L[i]/max_value))/hangoverSample;
+                data[2*i+1] = ((hangoverSample-startCount)*data[2*i+1]+startCount*(Pcm0_R[i]/max_value))/hangoverSample;
                 startCount--;
                 if (startCount < 0)
                 startCount = 0;
@@ -969,26 +968,26 @@ private void SetEffectInit() {
             {1,    30.0f, 25.0f, 25.0f, -10.0f, 10.0f, 0,   1024,  -16},
         };
         Debug.Log("Unity : MS3D : AudioEffect Start");
-        pl0 = new bl_Soul3D.biquad();
-        pr0 = new bl_Soul3D.biquad();
-        pl1 = new bl_Soul3D.biquad();
-        pr1 = new bl_Soul3D.biquad();
-        BiQuad_new(bl_Soul3D.FilterType.PSP0, 0.0f, 0.0f, srate, 0.0f, ref pl0);
-        BiQuad_new(bl_Soul3D.FilterType.PSP0, 0.0f, 0.0f, srate, 0.0f, ref pr0);
-        BiQuad_new(bl_Soul3D.FilterType.PSP1, 0.0f, 0.0f, srate, 0.0f, ref pl1);
-        BiQuad_new(bl_Soul3D.FilterType.PSP1, 0.0f, 0.0f, srate, 0.0f, ref pr1);
-        liml0 = new bl_Soul3D.Tlimit();
-        limr0 = new bl_Soul3D.Tlimit();
-        limrevl0 = new bl_Soul3D.Tlimit();
-        limrevr0 = new bl_Soul3D.Tlimit();
+        pl0 = new biquad();
+        pr0 = new biquad();
+        pl1 = new biquad();
+        pr1 = new biquad();
+        BiQuad_new(FilterType.PSP0, 0.0f, 0.0f, srate, 0.0f, ref pl0);
+        BiQuad_new(FilterType.PSP0, 0.0f, 0.0f, srate, 0.0f, ref pr0);
+        BiQuad_new(FilterType.PSP1, 0.0f, 0.0f, srate, 0.0f, ref pl1);
+        BiQuad_new(FilterType.PSP1, 0.0f, 0.0f, srate, 0.0f, ref pr1);
+        liml0 = new Tlimit();
+        limr0 = new Tlimit();
+        limrevl0 = new Tlimit();
+        limrevr0 = new Tlimit();
         Tlimit_new(srate, HDF_1TBL_NUM, ref liml0);
         Tlimit_new(srate, HDF_1TBL_NUM, ref limr0);
         Tlimit_new(srate, HDF_1TBL_NUM, ref limrevl0);
         // attack and release are converted to sample counts as value*0.0001*srate. Attack 1 gives
         // 4.41 samples and release 30 gives 132.3 samples at 44100 Hz.
         Tlimit_new(srate, HDF_1TBL_NUM, ref limrevr0);
-        float attackD = param_table[mode,0]*0.0001f*(float)srate;
-        float releaseD = param_table[mode,1]*0.0001f*(float)srate;
+        float attackD = param_table[mode,0]*0.0001f*srate;
+        float releaseD = param_table[mode,1]*0.0001f*srate;
     float softL = param_table[mode,2];
     float softH = param_table[mode,3];
     float thr = param_table[mode,4];
@@ -996,17 +995,17 @@ private void SetEffectInit() {
     int deessing = (int)param_table[mode,6];
     int trmsize = (int)param_table[mode,7];
     float scale = param_table[mode,8];
-    scomp = new bl_Soul3D.TScomp[2];
+    scomp = new TScomp[2];
     TScomp_new(attackD, releaseD, softL, softH, thr, ratio, deessing, trmsize, scale, ref scomp[0]);
     TScomp_new(attackD, releaseD, softL, softH, thr, ratio, deessing, trmsize, scale, ref scomp[1]);
     int k2;
     k2 = 3000;
     // All 20 taps start with delay 0, feedback 0 and amp 0, which is silent until Update_Param
     // copies in the Ref_* values.
-    a2b = new bl_Soul3D.reverb[2,10];
+    a2b = new reverb[2,10];
     for (i = 0; i < 2; i++) {
         for (j = 0; j < 10; j++) {
-            Reverb_new(bl_Soul3D.FilterType.ALLPASS2, 0.0f, 0.0f, srate, 0.0f, 0, k2, 0.000f, 0.0f, ref a2b[i,j]);
+            Reverb_new(FilterType.ALLPASS2, 0.0f, 0.0f, srate, 0.0f, 0, k2, 0.000f, 0.0f, ref a2b[i,j]);
         }
     }
     // Work buffers are sized once so that the audio callback does not allocate. This caps a block
