@@ -1414,7 +1414,7 @@ public class FileFindAllMusic : MonoBehaviour
     {
         // Four levels up from the app's persistent data folder is taken as the storage root. If it
         // does not exist, the process working directory is used.
-        dir = UnityEngine.Application.persistentDataPath + "/../../../..";
+        dir = Application.persistentDataPath + "/../../../..";
         if (!Directory.Exists(dir))
         {
             dir = Directory.GetCurrentDirectory();
@@ -1446,12 +1446,12 @@ public class FileFindAllMusic : MonoBehaviour
             if (openSave == OPENSAVE.SAVE)
             {
 
-                openSaveButton.transform.FindChild("Text").GetComponent<Text>().text = ("Save");
+                openSaveButton.transform.FindChild("Text").GetComponent<Text>().text = "Save";
             }
             if (openSave == OPENSAVE.OPEN)
             {
 
-                openSaveButton.transform.FindChild("Text").GetComponent<Text>().text = ("Open");
+                openSaveButton.transform.FindChild("Text").GetComponent<Text>().text = "Open";
             }
         }
         placeholder.text = string.Empty;
@@ -1947,7 +1947,7 @@ public class FileFindAllMusic : MonoBehaviour
             if (i == 0)
             {
                 p.Text = "Root (sdcard)";
-                p.Directory = UnityEngine.Application.persistentDataPath + "/../../../..";
+                p.Directory = Application.persistentDataPath + "/../../../..";
             }
             else
             {
@@ -2498,21 +2498,20 @@ public class FileFindAllMusic : MonoBehaviour
         showFavoriteURLMusicFile();
     }
 
-    IEnumerator Enable_FileFindInput(GameObject m_g)
+    IEnumerator Enable_FileFindInput(GameObject inputObj)
     {
-        float scale = 0.0f;
         // Opens the field horizontally in 0.1 steps, reaching full width after 10 steps, then
         // focuses it for typing.
         for (int i = 0; i <= 10; i++)
         {
             yield return new WaitForSeconds(0.005f);
-            Vector3 s = m_g.GetComponent<RectTransform>().localScale;
+            Vector3 s = inputObj.GetComponent<RectTransform>().localScale;
             s.x += 0.1f;
             if (s.x > 1.0f)
             {
                 s.x = 1.0f;
             }
-            m_g.GetComponent<RectTransform>().localScale = s;
+            inputObj.GetComponent<RectTransform>().localScale = s;
             if (s.x >= 1.0f)
             {
                 break;
@@ -2520,8 +2519,8 @@ public class FileFindAllMusic : MonoBehaviour
 
         }
 
-        m_g.GetComponent<InputField>().ActivateInputField();
-        m_g.GetComponent<InputField>().Select();
+        inputObj.GetComponent<InputField>().ActivateInputField();
+        inputObj.GetComponent<InputField>().Select();
 
     }
 
@@ -2601,28 +2600,27 @@ public class FileFindAllMusic : MonoBehaviour
         StartCoroutine("sleepTimeShow");
     }
 
-    IEnumerator Disable_FileFindInput(GameObject m_g)
+    IEnumerator Disable_FileFindInput(GameObject inputObj)
     {
-        float scale = 0.0f;
         // The closing animation runs at half the opening speed. The text is cleared only once the
         // field is fully shut.
         for (int i = 0; i <= 10; i++)
         {
             yield return new WaitForSeconds(0.01f);
-            Vector3 s = m_g.GetComponent<RectTransform>().localScale;
+            Vector3 s = inputObj.GetComponent<RectTransform>().localScale;
             s.x -= 0.1f;
             if (s.x < 0.0f)
             {
                 s.x = 0.0f;
             }
-            m_g.GetComponent<RectTransform>().localScale = s;
+            inputObj.GetComponent<RectTransform>().localScale = s;
             if (s.x <= 0.0f)
             {
                 break;
             }
         }
 
-        m_g.GetComponent<InputField>().text = string.Empty;
+        inputObj.GetComponent<InputField>().text = string.Empty;
     }
 
     public void MusicFileFindInputEnd()
@@ -2676,7 +2674,7 @@ public class FileFindAllMusic : MonoBehaviour
     {
         Debug.Log("Unity : FolderUpDirectory : " + Folderdir);
 
-        string zero_dir = UnityEngine.Application.persistentDataPath + "/../../../..";
+        string zero_dir = Application.persistentDataPath + "/../../../..";
 
         // Going up stops at a saved music folder or at the storage root and falls back to the
         // folder list. Otherwise it moves to the parent.

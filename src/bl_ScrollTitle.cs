@@ -259,7 +259,7 @@ public class bl_ScrollTitle : MonoBehaviour {
                 (mode == 2 && !lockEQmode) ||
                 (mode == 3 && lockEQmode) ) {
             yield return true;
-            yield break;;
+            yield break;
         }
 
         if (percentageComplete < 1.0f) {

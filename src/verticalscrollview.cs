@@ -171,7 +171,7 @@ public class VerticalScrollView : MonoBehaviour {
 		if (itemPrefab.GetComponent<RectTransform> ()) {
 			rItem = itemPrefab.GetComponent<RectTransform> ();		
 		} else {
-			UnityEngine.Debug.Log("Error : 아이템에 RectTransform 없음!");
+			Debug.Log("Error : 아이템에 RectTransform 없음!");
 			return;
 		}
 
@@ -215,7 +215,7 @@ public class VerticalScrollView : MonoBehaviour {
 			objectPool.Clear ();
 		
 			for (int i = 0; i < showCount; i++) {
-				GameObject obj = UnityEngine.Object.Instantiate (itemPrefab);
+				GameObject obj = Instantiate (itemPrefab);
 				RectTransform rObj = obj.GetComponent<RectTransform>();
 
 				rObj.name = String.Format ("item_{0}",itemIndex[i]);
@@ -243,7 +243,7 @@ public class VerticalScrollView : MonoBehaviour {
 			}
 		}
 
-		UnityEngine.Debug.Log ( "Album : allItemReset Call");
+		Debug.Log ( "Album : allItemReset Call");
 		allItemReset();
 
 		for( int i = 0;i < objectPool.Count;i++ ) {
@@ -594,7 +594,7 @@ public class VerticalScrollView : MonoBehaviour {
 				}
 			}
 		}
-		UnityEngine.Debug.Log ( "Album : MakeMusicFileList Call");
+		Debug.Log ( "Album : MakeMusicFileList Call");
 		init ();
 	}
 
@@ -700,10 +700,10 @@ public class VerticalScrollView : MonoBehaviour {
 				}						
 				else if( !onMoveFlag && Ipath != null && Ipath != path ) {
 					RawImage tex = item.transform.FindChild ("Mask").FindChild ("ImgIcon").GetComponent<RawImage> ();
-					UnityEngine.Debug.Log ( "GPS --> itemImageDone inner" );
+					Debug.Log ( "GPS --> itemImageDone inner" );
 					is_artwork_url = path.Contains("i1.sndcdn.com");
 					if ( File.Exists (path) || is_artwork_url )	 {
-						if( UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android )
+						if( Application.platform == RuntimePlatform.Android )
 						{
 							int imag_width = 2, imag_height = 2;
 							Texture2D tex2 = new Texture2D (imag_width, imag_height,TextureFormat.RGB24, false,false);
@@ -719,7 +719,7 @@ public class VerticalScrollView : MonoBehaviour {
 							// value read before the wait, the row was recycled while waiting and
 							// the decode is not started.
 							if ( Ipath == I2path && path == item.transform.FindChild ("Directory").GetComponent<Text> ().text ) {
-								UnityEngine.Debug.Log ( "GPS --> : " + is_artwork_url.ToString() + ":" + path );
+								Debug.Log ( "GPS --> : " + is_artwork_url.ToString() + ":" + path );
 								m_plugInAudio.TextureDecodingStart ( 1, path, 4, is_artwork_url);
 								while( !m_plugInAudio.isReady_TD() ) { 
 									yield return new WaitForSeconds (0.02f); 
@@ -729,7 +729,7 @@ public class VerticalScrollView : MonoBehaviour {
 								// does not receive the texture.
 								if ( Ipath == I3path && path == item.transform.FindChild ("Directory").GetComponent<Text> ().text ) {
 									int texPtr = m_plugInAudio.getTextureID_TD();
-									UnityEngine.Debug.Log( "GPS --> Album : tex ptr : " + texPtr.ToString());
+									Debug.Log( "GPS --> Album : tex ptr : " + texPtr.ToString());
 									
 									if ( texPtr != -1 )
 									{
@@ -737,7 +737,7 @@ public class VerticalScrollView : MonoBehaviour {
 							
 										tex2.UpdateExternalTexture( nativeTexture.GetNativeTexturePtr() );
 
-										UnityEngine.Debug.Log ( "GPS -->Album : 5 " + tex2 );
+										Debug.Log ( "GPS -->Album : 5 " + tex2 );
 							
 										if ( tex2 != null )
 										{
@@ -756,7 +756,7 @@ public class VerticalScrollView : MonoBehaviour {
 									}
 									else
 									{
-											UnityEngine.Debug.Log ( "GPS -->Album : 55" );
+											Debug.Log ( "GPS -->Album : 55" );
 										tex.texture = null;
 										tex.color = new Color (0.0f, 0.0f, 0.0f, 0.5f);
 										// ImgIcon Display OFF
@@ -793,7 +793,7 @@ public class VerticalScrollView : MonoBehaviour {
 					}
 					else
 					{		// No Image
-							UnityEngine.Debug.Log ( "GPS -->Album : 55" );
+							Debug.Log ( "GPS -->Album : 55" );
 						bool act = item.transform.FindChild ("ImgIconAF").gameObject.active;
 						if( !act ) {
 							// No Image Display ON
