@@ -158,7 +158,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	/// Software fallback engine. It is only created off Android, so every non-Android branch
 	/// depends on Init having run first.
 	/// </summary>
-	private bl_Soul3D m_testAudio;
+	private bl_Soul3D m_soul3D;
 
 
 	/// <summary>
@@ -178,8 +178,8 @@ public class bl_AudioEffect : MonoBehaviour {
 		} else
 		{
 			// Unity - C# Soulmate plug-in
-			m_testAudio = new bl_Soul3D();
-			m_testAudio.Init ();
+			m_soul3D = new bl_Soul3D();
+			m_soul3D.Init ();
 		}
 
 		// Without a saved value, effectMode stays at 0 (kernelEP).
@@ -282,7 +282,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	/// m is the slot number that was written, 0 to 5. The message shows in Korean or English and
 	/// hides after one second.
 	/// </summary>
-	public void DelayedMessageHidden0(int m) { ;
+	public void DelayedMessageHidden0(int m) {
 		if(Application.systemLanguage == SystemLanguage.Korean)
 		{
 			text_message.text = "Slot " + m.ToString() + "에 저장되었습니다.";
@@ -295,7 +295,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	}
 
 
-	public void DelayedMessageHidden() { ;
+	public void DelayedMessageHidden() {
 		if(Application.systemLanguage == SystemLanguage.Korean)
 		{
 			text_message.text = "Save 데이터가 없습니다.";
@@ -366,17 +366,17 @@ public class bl_AudioEffect : MonoBehaviour {
 					m_plugInAudio.musicSoul3D_onChangeBassMix_gain (Param3D [i], i); 
 				}
 			} else {
-				m_testAudio.BASS_gain = Param3D[0];
-				m_testAudio.Comp_gain = Param3D[1];
-				m_testAudio.RefOrg_gain = Param3D[2];
-				m_testAudio.RefAdd_gain = Param3D[3];
-				m_testAudio.Amp_gain = Param3D[3];
-				m_testAudio.RefMix_gain = Param3D[4];
-				m_testAudio.RefFlt_gain = Param3D[5];
-				m_testAudio.Spatial_gain = Param3D[6];
-				m_testAudio.SoftM_gain = Param3D[7];
-				m_testAudio.SoftR_gain = Param3D[8];
-				m_testAudio.Dream_gain = Param3D[9];
+				m_soul3D.BASS_gain = Param3D[0];
+				m_soul3D.Comp_gain = Param3D[1];
+				m_soul3D.RefOrg_gain = Param3D[2];
+				m_soul3D.RefAdd_gain = Param3D[3];
+				m_soul3D.Amp_gain = Param3D[3];
+				m_soul3D.RefMix_gain = Param3D[4];
+				m_soul3D.RefFlt_gain = Param3D[5];
+				m_soul3D.Spatial_gain = Param3D[6];
+				m_soul3D.SoftM_gain = Param3D[7];
+				m_soul3D.SoftR_gain = Param3D[8];
+				m_soul3D.Dream_gain = Param3D[9];
 			}
 
 				SetSliderValue(Slider_Bass, Param3D[0]);
@@ -517,7 +517,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 0);
 		} else 
 		{
-			m_testAudio.BASS_gain = v;
+			m_soul3D.BASS_gain = v;
 		}
 	}
 
@@ -555,7 +555,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 1);
 		} else 
 		{
-			m_testAudio.Comp_gain = v;
+			m_soul3D.Comp_gain = v;
 		}
 	}
 
@@ -572,7 +572,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 2);
 		} else 
 		{
-			m_testAudio.RefOrg_gain = v;
+			m_soul3D.RefOrg_gain = v;
 		}
 	}
 
@@ -589,7 +589,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 3);
 		} else 
 		{
-			m_testAudio.RefAdd_gain = v;
+			m_soul3D.RefAdd_gain = v;
 		}
 	}
 
@@ -606,7 +606,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 4);
 		} else 
 		{
-			m_testAudio.RefMix_gain = v;
+			m_soul3D.RefMix_gain = v;
 		}
 	}
 
@@ -623,7 +623,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 5);
 		} else 
 		{
-			m_testAudio.RefFlt_gain = v;
+			m_soul3D.RefFlt_gain = v;
 		}
 	}
 
@@ -640,7 +640,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 6);
 		} else 
 		{
-			m_testAudio.Spatial_gain = v;
+			m_soul3D.Spatial_gain = v;
 		}
 	}
 
@@ -673,7 +673,7 @@ public class bl_AudioEffect : MonoBehaviour {
 		} else 
 		{
 			
-			m_testAudio.SoftM_gain = v;
+			m_soul3D.SoftM_gain = v;
 		}
 	}
 
@@ -705,7 +705,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 8);
 		} else 
 		{
-			m_testAudio.SoftR_gain = v;
+			m_soul3D.SoftR_gain = v;
 		}
 	}
 
@@ -737,7 +737,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_onChangeBassMix_gain (v, 9);
 		} else 
 		{
-			m_testAudio.Dream_gain = v;
+			m_soul3D.Dream_gain = v;
 		}
 	}
 
@@ -773,8 +773,8 @@ public class bl_AudioEffect : MonoBehaviour {
 		} else 
 		{
 			// The fallback keeps two fields but receives the same value for both.
-			m_testAudio.RefAdd_gain = v;
-			m_testAudio.Amp_gain = v;
+			m_soul3D.RefAdd_gain = v;
+			m_soul3D.Amp_gain = v;
 		}
 	}
 	public void onInputChangeAmp_gain () {
@@ -1200,7 +1200,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	public void SoulMateEffectSetereo (float[] data, bool mode)
 	{
 		if (Application.platform != RuntimePlatform.Android) {
-				m_testAudio.SoulMateEffectSetereo (data, mode);
+				m_soul3D.SoulMateEffectSetereo (data, mode);
 		}
 	}
 
@@ -1209,7 +1209,7 @@ public class bl_AudioEffect : MonoBehaviour {
 			m_plugInAudio.musicSoul3D_Status_Init ();
 		}  
 		else { 
-			m_testAudio.SoulMate_Status_Init ();
+			m_soul3D.SoulMate_Status_Init ();
 		}
 	}
 
@@ -1306,17 +1306,17 @@ public class bl_AudioEffect : MonoBehaviour {
 			} 
 		} else 
 		{
-			m_testAudio.BASS_gain = Param3D[0];
-			m_testAudio.Comp_gain = Param3D[1];
-			m_testAudio.RefOrg_gain = Param3D[2];
-			m_testAudio.RefAdd_gain = Param3D[3];
-			m_testAudio.Amp_gain = Param3D[3];
-			m_testAudio.RefMix_gain = Param3D[4];
-			m_testAudio.RefFlt_gain = Param3D[5];
-			m_testAudio.Spatial_gain = Param3D[6];
-			m_testAudio.SoftM_gain = Param3D[7];
-			m_testAudio.SoftR_gain = Param3D[8];
-			m_testAudio.Dream_gain = Param3D[9];
+			m_soul3D.BASS_gain = Param3D[0];
+			m_soul3D.Comp_gain = Param3D[1];
+			m_soul3D.RefOrg_gain = Param3D[2];
+			m_soul3D.RefAdd_gain = Param3D[3];
+			m_soul3D.Amp_gain = Param3D[3];
+			m_soul3D.RefMix_gain = Param3D[4];
+			m_soul3D.RefFlt_gain = Param3D[5];
+			m_soul3D.Spatial_gain = Param3D[6];
+			m_soul3D.SoftM_gain = Param3D[7];
+			m_soul3D.SoftR_gain = Param3D[8];
+			m_soul3D.Dream_gain = Param3D[9];
 		}
 
 		SetSliderBassMixerValue();
@@ -1325,16 +1325,16 @@ public class bl_AudioEffect : MonoBehaviour {
 
 	public void SpeakerModeToggle_Set () {
 		bool new_mode = false;
-		// A non-null native player takes priority. Otherwise m_testAudio must already exist.
+		// A non-null native player takes priority. Otherwise m_soul3D must already exist.
 		if ( m_plugInAudio != null ) {
 			new_mode = m_plugInAudio.musicSoul3D_SpeakerGet ();
 			new_mode = !new_mode;
 			m_plugInAudio.musicSoul3D_SpeakerSet ( new_mode );
 		}
 		else {
-			new_mode = m_testAudio.isSpeaker;
+			new_mode = m_soul3D.isSpeaker;
 			new_mode = !new_mode;
-			m_testAudio.isSpeaker = new_mode;
+			m_soul3D.isSpeaker = new_mode;
 		} 
 
 		float a;
@@ -1375,17 +1375,17 @@ public class bl_AudioEffect : MonoBehaviour {
 	// 3d effect mode all set
 	private void BassMixerAllSet(int m) {
 		// effect mode setting
-		m_testAudio.BASS_gain = P_BM[m,0];
-		m_testAudio.Comp_gain = P_BM[m,1];
-		m_testAudio.RefOrg_gain = P_BM[m,2];
-		m_testAudio.RefAdd_gain = P_BM[m,3];
-		m_testAudio.RefMix_gain = P_BM[m,4];
-		m_testAudio.RefFlt_gain = P_BM[m,5];
-		m_testAudio.Spatial_gain = P_BM[m,6];
-		m_testAudio.SoftM_gain = P_BM[m,7];
-		m_testAudio.SoftR_gain = P_BM[m,8];
-		m_testAudio.Dream_gain = P_BM[m,9];
-		m_testAudio.Amp_gain = P_BM[m,3];
+		m_soul3D.BASS_gain = P_BM[m,0];
+		m_soul3D.Comp_gain = P_BM[m,1];
+		m_soul3D.RefOrg_gain = P_BM[m,2];
+		m_soul3D.RefAdd_gain = P_BM[m,3];
+		m_soul3D.RefMix_gain = P_BM[m,4];
+		m_soul3D.RefFlt_gain = P_BM[m,5];
+		m_soul3D.Spatial_gain = P_BM[m,6];
+		m_soul3D.SoftM_gain = P_BM[m,7];
+		m_soul3D.SoftR_gain = P_BM[m,8];
+		m_soul3D.Dream_gain = P_BM[m,9];
+		m_soul3D.Amp_gain = P_BM[m,3];
 
 		for (int i = 0; i < 10; i++) { 
 			Param3D[i] = P_BM[m,i]; 
@@ -1396,7 +1396,7 @@ public class bl_AudioEffect : MonoBehaviour {
 	private void RefGainAllSet(int m, float[,] allpass_feedback) {
 		// effect mode setting
 		for (int i = 0; i < 10; i++) { 
-			m_testAudio.Ref_gain[i] = allpass_feedback[m,i]; 
+			m_soul3D.Ref_gain[i] = allpass_feedback[m,i]; 
 		}
 	}
 
@@ -1405,7 +1405,7 @@ public class bl_AudioEffect : MonoBehaviour {
 		// effect mode setting
 		for (int i = 0; i < 10; i++) { 
 			// Only the i = 0 block of the delay table is used here.
-			m_testAudio.Ref_delay[i] = allpDelay[m,n,0,i]; 
+			m_soul3D.Ref_delay[i] = allpDelay[m,n,0,i]; 
 		}
 	}
 
@@ -1413,14 +1413,14 @@ public class bl_AudioEffect : MonoBehaviour {
 	private void RefAGainAllSet(int m, float[,] allpGain) {
 		// effect mode setting
 		for (int i = 0; i < 10; i++) { 
-			m_testAudio.Ref_Again[i] = allpGain[m,i]; 
+			m_soul3D.Ref_Again[i] = allpGain[m,i]; 
 		}
 	}
 
 	public void fcount_zero () {
-		if ( m_testAudio != null )
+		if ( m_soul3D != null )
 		{
-			m_testAudio.fcount_zero ();
+			m_soul3D.fcount_zero ();
 		}
 	}
 }
