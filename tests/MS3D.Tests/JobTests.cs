@@ -445,13 +445,13 @@ public class JobTests
             Assert.Equal(new[] { "Local FM", "Loop FM", "M4U Cast", "Ballade Top20", "Dance Top20", "181.fm 90s Country" }, h.Rows("RadioList"));
             Click(h, "Local FM", "RadioList");
             h.Run("call SubMenu bl_SubMenu on_button_play");
-            h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+            if (h.Scene.Find("WifiYN").activeSelf) h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
             h.Until(() => h.Text("Title/Text") == "Local FM");
 
             Click(h, "Loop FM", "RadioList");
             var clock = Stopwatch.StartNew();
             h.Run("call SubMenu bl_SubMenu on_button_play");
-            h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
+            if (h.Scene.Find("WifiYN").activeSelf) h.Run("call SubMenu bl_SubMenu on_net_streamming_play true");
             h.Until(() => h.Text("Title/Text") == "Loop FM");
             Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5);
             Assert.True(h.Get<AudioSource>("AudioPlayer").isPlaying);
